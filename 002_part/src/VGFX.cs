@@ -1,0 +1,97 @@
+using UnityEngine;
+
+/// <summary>
+/// One-shot screen effect: a fade-in, or a circle that grows while fading in and out, then runs a
+/// callback.
+/// </summary>
+public class VGFX : MonoBehaviour {
+	public FX m_fx;
+	public float m_duration;
+	
+	private Hud.vCallback m_callback;
+	private float m_remainingTime;
+	private VWidget m_widget;
+	private float data1;
+	private float data2;
+	private float data3;
+	private bool m_initialized;
+	
+	public enum FX{
+		Blur,
+		Circle
+	};
+	
+	void Awake () {
+		m_widget = GetComponent<VWidget>();
+		switch(m_fx){
+			case FX.Blur:
+				m_widget.alpha = 0;
+				break;
+			case FX.Circle:
+				// The circle's full size is kept so it can be animated from zero and then
+				// restored.
+				data1 = m_widget.screenLocation.width;
+				data2 = m_widget.screenLocation.height;
+				m_widget.alpha = 0;
+				break;
+		}
+		m_initialized = true;
+	}
+	
+	void Update () {
+		if(!m_initialized){
+			return;
+		}
+		if(m_callback == null){
+			return;
+		}
+		// m_remainingTime counts up, as elapsed time, despite its name.
+		if(m_remainingTime > m_duration){
+			Deactivate();
+			return;
+		}		
+		switch(m_fx){
+			case FX.Blur:
+				// Alpha goes from 1 to 0 as elapsed time goes from 0 to m_duration.
+				m_widget.alpha = 1 - m_remainingTime/m_duration;
+				break;
+			case FX.Circle:
+				m_widget.screenLocation.width = Mathf.Lerp(0, data1, m_remainingTime/m_duration);
+				m_widget.screenLocation.height = Mathf.Lerp(0, data2, m_remainingTime/m_duration);
+				// Sine over half a period: 0 at the start, 1 halfway through, 0 at the end.
+				m_widget.alpha = Mathf.Sin(Mathf.PI* m_remainingTime/m_duration);
+				break;
+		}
+		m_remainingTime += Time.deltaTime;
+	}
+	
+	public void Activate(Hud.vCallback callback){
+		if(!m_initialized){
+			return;
+		}
+		// A null callback is replaced with an empty one, because a null m_callback means the
+		// effect is idle.
+		m_callback =(callback == null)? Dummy : callback;
+		m_remainingTime = 0;
+	}
+	
+	private void Deactivate(){
+		switch(m_fx){
+			case FX.Blur:
+				m_widget.alpha = 0;
+				break;
+			case FX.Circle:
+				m_widget.screenLocation.width = data1;
+				m_widget.screenLocation.height = data2;
+				m_widget.alpha = 0;
+				break;
+		}
+		// The callback runs after the widget is reset; clearing m_callback afterwards stops the
+		// effect.
+		m_callback();
+		m_callback = null;
+	}
+	
+	void Dummy(){
+	}
+}
