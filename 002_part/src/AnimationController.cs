@@ -118,7 +118,7 @@ public class AnimationController : MonoBehaviour
 		//need to get the real name given the suffixes.
 		string realName = name;
 		// Example: "jump" with Side.Left becomes "jump_left".
-		if (side == PlayerController.Side.None)
+		if (side == PlayerController.Side.Center)
 		{
 			//no transformation is needed.
 		}

@@ -75,7 +75,7 @@ public class PointCounter : MonoBehaviour
 		if(!m_initialized)
 			return;
 		
-		if(m_playerController.m_mode == PlayerController.modeEnum.Climbing)
+		if(m_playerController.m_mode == PlayerController.GameMode.Vertical)
 		{
 			// Distance grows by the per-frame change in y while climbing, otherwise by the change
 			// in the negated x of BlockRoot.
@@ -122,7 +122,7 @@ public class PointCounter : MonoBehaviour
 	/// </summary>
 	public void RefreshPostion()
 	{
-		if(m_playerController.m_mode == PlayerController.modeEnum.Climbing)
+		if(m_playerController.m_mode == PlayerController.GameMode.Vertical)
 			m_lastHeight = transform.position.y;
 		else
 			m_lastHeight = transform.position.x;

@@ -4,7 +4,7 @@ using UnityEngine;
 /// Shows or hides its widget when a power-up is acquired, matching one power-up or, when set to
 /// PowerUpCount, any power-up other than None.
 /// </summary>
-public class PowerShow : MonoBehaviour {
+public partial class PowerShow : MonoBehaviour {
 	public PlayerController.PowerUp m_powerUp;
 
 	private VWidget m_widget;
