@@ -1015,7 +1015,7 @@ public class PlayerController : MonoBehaviour
 	{
 		// Jump input is held back while the level assembler is still generating, so the player
 		// cannot leave an unfinished level.
-		m_inputHandler.m_expectedInput = m_levelAssembler.IsGeneratingLevel() ? InputHandler.ExpectedInput.None : InputHandler.ExpectedInput.JumpClimb;;
+		m_inputHandler.m_expectedInput = m_levelAssembler.IsGeneratingLevel() ? InputHandler.ExpectedInput.None : InputHandler.ExpectedInput.Skip;;
 	}
 
 	private void ExitingCheckpoint()

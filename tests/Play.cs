@@ -1,0 +1,57 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Drives the example's scenes with keys, clicks and frames.</summary>
+static class Play
+{
+	public static void Menu()
+	{
+		Program.Setup(null, null);
+		Host.Seed(7);
+		SoundPlayer.soundsOn = false;
+		Host.Frame();
+	}
+
+	public static SceneController Controller => GameObject.FindGameObjectWithTag("SceneController").GetComponent<SceneController>();
+	public static PlayerController Hero => GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerController>();
+	public static InputHandler Input => Hero.GetComponent<InputHandler>();
+	public static LevelAssembler Level => GameObject.FindGameObjectWithTag("LevelController").GetComponent<LevelAssembler>();
+	public static Vector3 Position => Hero.transform.position;
+
+	/// <summary>The hero's state, which the game keeps to itself.</summary>
+	public static PlayerController.State State =>
+		(PlayerController.State)typeof(PlayerController).GetField("m_currentState", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Hero);
+
+	public static void Until(Func<bool> condition, int frames = 900)
+	{
+		for (int i = 0; i < frames && !condition(); i++) Host.Frame();
+		Assert.True(condition(), "condition not reached by t=" + Time.time);
+	}
+
+	public static void Click(string name)
+	{
+		Host.Click(GameObject.Find(name).GetComponent<VWidget>().GetAbsoluteLocation().center);
+		Host.Frame();
+	}
+
+	/// <summary>Gameplay in story mode from a saved seed, whose parity picks climbing (even) or running (odd).</summary>
+	public static void Gameplay(int seed, bool story = true)
+	{
+		Menu();
+		Controller.m_historyMode = story;
+		Controller.m_lastSeed = seed;
+		Host.LoadScene("Gameplay");
+		Host.Frame();
+		Click("Resume");
+		Until(() => Input.m_expectedInput == InputHandler.ExpectedInput.Skip);
+	}
+
+	/// <summary>Any key leaves the checkpoint; the hero then waits for input of the level's kind.</summary>
+	public static void Leave()
+	{
+		Host.Press(KeyCode.Space);
+		Until(() => State == PlayerController.State.Idle || State == PlayerController.State.Running);
+	}
+}
