@@ -271,7 +271,7 @@ public static class Scenes
 		Obj("NextPointV", block, 0, 20); Obj("NextPointH", block, 20, 0);
 		string entry = boss ? "BossCheckpointEntry" : "CheckpointEntry";
 		Box(Obj("EntryV", block, 0, -3, entry), 12, 1);
-		Box(Obj("EntryH", block, -3, 0, entry), 1, 12);
+		Box(Obj("EntryH", block, -20, 0, entry), 1, 12);
 		foreach (string door in new[] { "Up", "Down", "Left", "Right" }) Anim(Obj("Door" + door, block), 0.5f, "open");
 		g.m_upDoorAnimation = block.transform.Find("DoorUp").animation; g.m_downDoorAnimation = block.transform.Find("DoorDown").animation;
 		g.m_leftDoorAnimation = block.transform.Find("DoorLeft").animation; g.m_rightDoorAnimation = block.transform.Find("DoorRight").animation;
@@ -379,7 +379,8 @@ public static class Scenes
 		VWidget lives = Widget<VWidget>("Lives", root, 800, 60, 100, 30);
 		VLabel livesLabel = Label("LivesLabel", lives.gameObject, 0, 0);
 		Add<BlinkLoading>(Label("Generating", root, 412, 740, "Loading").gameObject, b => b.m_blinkSpeed = 2);
-		Add<PauseButton>(Button("Pause", root, 900, 700).gameObject, p => p.pauseValue = true);
+		VButton pause = Button("Pause", root, 900, 700);
+		Add<PauseButton>(pause.gameObject, p => p.pauseValue = true);
 
 		VWidget aquire = Widget<VWidget>("Aquire", root, 312, 200, 400, 300);
 		Add<PowerUpAquireScreen>(aquire.gameObject, a =>
@@ -398,6 +399,7 @@ public static class Scenes
 		Add<PauseButton>(resume.gameObject, p => p.pauseValue = false);
 		Add<ShowWidget>(resume.gameObject, s => { s.m_widget = help; s.show = false; });
 		help.active = false;
+		Add<OpenWindow>(pause.gameObject, o => { o.m_openWindow = helpWindow; o.m_changeOpenActive = true; });
 
 		VWidget cheats = Widget<VWidget>("Cheats", root, 20, 600, 400, 100);
 		CheatFace[] faces = Enumerable.Range(0, 2).Select(i =>
@@ -454,7 +456,7 @@ public static class Scenes
 			p.m_jumpTime = 0.5f; p.m_maxJumpUpDistance = 15; p.m_maxJumpDownDistance = 10;
 			p.m_horizontalJumpTime = 0.6f; p.m_horizontalJumpHeight = 4; p.m_horizontalJumpRollTime = 0.3f;
 			p.m_horizontalAttackTime = 0.5f; p.m_horizontalAttackSpeed = 20; p.m_climbSpeed = 8; p.m_slideSpeed = 4;
-			p.m_horizontalSlideTime = 0.6f; p.m_invincibilityTime = 1; p.m_jumpToPlatformTime = 0.5f; p.m_jumpToPlatformHeight = 3;
+			p.m_horizontalSlideTime = 0.6f; p.m_invincibilityTime = 1; p.m_jumpToPlatformTime = 0.5f; p.m_jumpToPlatformHeight = 0.5f;
 			p.m_maxPlatformAngle = 80; p.m_platformJumpForceFactor = 1; p.m_platformMaxJumpForce = 30; p.m_platformMinJumpForce = 5;
 			p.m_megaJumpTime = 2; p.m_megaJumpSpeed = 20; p.m_steerForce = 10; p.m_magnetismTime = 5; p.m_magneticDistance = 10;
 			p.m_magneticSpeed = 20; p.m_cloakTime = 5; p.m_spinjitsuTime = 5; p.m_dualKillPoints = 50; p.m_multiKillPoints = 100;

@@ -126,4 +126,169 @@ public class GameTests
 		Assert.Equal(-4f, Play.Position.x);
 		Assert.False(Play.Hero.IsAttacking());
 	}
+
+	static Transform BlockRoot => GameObject.FindGameObjectWithTag("BlockRoot").transform;
+
+	[Fact]
+	public void RunningJumpingRollingAndSlidingWithCooldowns()
+	{
+		Play.Gameplay(11);
+		Play.Leave();
+		Assert.Equal(State.Running, Play.State);
+		float x = BlockRoot.position.x;
+		Host.Frame();
+		Assert.True(BlockRoot.position.x < x);
+
+		Host.Press(KeyCode.UpArrow);
+		Host.Frames(5);
+		Assert.Equal(State.HorizontalJumping, Play.State);
+		Assert.True(Play.Position.y > 1);
+		Play.Until(() => Play.State == State.HorizontalJumpingRoll);
+		Assert.Equal(0f, Play.Position.y);
+		Play.Until(() => Play.State == State.Running);
+
+		Host.Press(KeyCode.RightArrow);
+		Host.Frame();
+		Assert.Equal(State.RunAttacking, Play.State);
+		Play.Until(() => Play.State == State.Running);
+		Host.Press(KeyCode.RightArrow);
+		Host.Frame();
+		Assert.Equal(State.Running, Play.State);
+		Host.Frames(3);
+		Host.Press(KeyCode.RightArrow);
+		Host.Frame();
+		Assert.Equal(State.RunAttacking, Play.State);
+		Play.Until(() => Play.State == State.Running);
+
+		Host.Press(KeyCode.DownArrow);
+		Host.Frame();
+		Assert.Equal(State.HorizontalSliding, Play.State);
+		Assert.Equal(2f / 3, ((BoxCollider)Play.Hero.collider).size.y, 4);
+		Play.Until(() => Play.State == State.Running);
+		Assert.Equal(2f, ((BoxCollider)Play.Hero.collider).size.y, 4);
+
+		Host.Frames(10);
+		Host.Press(KeyCode.LeftControl);
+		Host.Frame();
+		Assert.Equal(State.HorizontalJumpAttacking, Play.State);
+		Assert.True(Play.Hero.IsAttacking());
+		Play.Until(() => Play.State == State.Running);
+		Assert.Equal(new Vector3(0, 0, 5), Play.Position);
+	}
+
+	[Fact]
+	public void RunAttackBreaksObstaclesForPointsAndGrabbersHoldTheHero()
+	{
+		Play.Gameplay(11);
+		Play.Leave();
+		Play.Until(() => BlockRoot.position.x < -35);
+		int before = int.Parse(Score);
+		Host.Press(KeyCode.RightArrow);
+		Host.Frame();
+		Assert.Equal(State.RunAttacking, Play.State);
+		Play.Until(() => Play.State == State.Running);
+		Assert.True(int.Parse(Score) >= before + 25);
+
+		Play.Until(() => Play.State == State.Grabbed);
+		Assert.Equal(InputHandler.ExpectedInput.GrabJump, Play.Input.m_expectedInput);
+		Host.Frames(60);
+		Assert.Equal(State.Grabbed, Play.State);
+		Host.Press(KeyCode.UpArrow);
+		Host.Frame();
+		Assert.Equal(State.HorizontalJumping, Play.State);
+	}
+
+	[Fact]
+	public void HarmfulObstacleKillsAndTheHeroRestartsAtTheCheckpoint()
+	{
+		Play.Gameplay(10);
+		Play.Leave();
+		Host.Hold(KeyCode.UpArrow);
+		Play.Until(() => Play.State == State.Dying);
+		Assert.InRange(Play.Position.y, 47f, 50f);
+		Play.Until(() => Play.State == State.WaitingCheckpoint);
+		Assert.Equal(new Vector3(0, 0, 5), Play.Position);
+		Assert.Equal(State.WaitingCheckpoint, Play.State);
+		Host.Release(KeyCode.UpArrow);
+		Play.Until(() => Play.Input.m_expectedInput == InputHandler.ExpectedInput.Skip);
+	}
+
+	[Fact]
+	public void EnemyKillsAnUnarmedRunnerAndFallingOffScreenKillsAClimber()
+	{
+		Play.Gameplay(11);
+		Play.Leave();
+		GameObject enemy = BlockRoot.GetChild(1).Find("Enemy(Clone)").gameObject;
+		enemy.transform.position = new Vector3(3, 0, 0);
+		Play.Until(() => Play.State == State.Dying);
+
+		Play.Gameplay(10);
+		Play.Leave();
+		Play.Hero.transform.position = new Vector3(-4, 0, 0);
+		Host.Frame();
+		Assert.Equal(State.Dying, Play.State);
+	}
+
+	[Fact]
+	public void BricksFillTheBarAndAFullBarGrantsAPowerUp()
+	{
+		Play.Gameplay(10);
+		Play.Hero.GetComponent<BrickGrabber>().bricksToPowerUp = 1;
+		Play.Leave();
+		Host.Hold(KeyCode.UpArrow);
+		Play.Until(() => Bricks == 0 && Play.Hero.IsPowerUpActive());
+		Host.Release(KeyCode.UpArrow);
+		Play.Until(() => Play.Hero.IsMagnetic());
+		Host.Frame();
+		Assert.True(GameObject.Find("IconMagnetism").GetComponent<VWidget>().active);
+		Assert.False(GameObject.Find("IconShield").GetComponent<VWidget>().active);
+		Assert.Equal("Magnetism", GameObject.Find("PowerLabel").GetComponent<VLabel>().text);
+		Assert.NotNull(Play.Hero.transform.Find("Model/Armature/base/root/Spine_01/Spine_02/MagnetFX(Clone)"));
+		Assert.Equal(PlayerController.PowerUp.Magnetism, Play.Controller.m_activePowerUp);
+		Play.Until(() => !Play.Hero.IsMagnetic());
+		Host.Frame();
+		Assert.Null(Play.Hero.transform.Find("Model/Armature/base/root/Spine_01/Spine_02/MagnetFX(Clone)"));
+	}
+
+	[Fact]
+	public void CheckpointSavesProgressOffersAPowerUpAndWaitsForAnyKey()
+	{
+		Play.Gameplay(10);
+		Play.Leave();
+		Play.Hero.transform.position = new Vector3(-4, 94, 0);
+		Host.Hold(KeyCode.UpArrow);
+		Play.Until(() => Play.State == State.EnteringCheckpoint);
+		Host.Release(KeyCode.UpArrow);
+		Play.Until(() => Play.State == State.WaitingCheckpoint);
+		Assert.Equal(1, Play.Controller.m_lastCheckpointReached);
+		Assert.Equal(Play.Level.m_lastSeed, Play.Controller.m_lastSeed);
+		Assert.Equal(1, PlayerPrefs.GetInt("LastCheckpoint"));
+		Assert.True(GameObject.Find("Aquire").GetComponent<VWidget>().active);
+		Assert.Equal("Checkpoint 1/3", GameObject.Find("CheckpointLabel").GetComponent<VLabel>().text);
+		Assert.Equal("Shield", GameObject.Find("PowerName").GetComponent<VLabel>().text);
+
+		Play.Until(() => Play.Input.m_expectedInput == InputHandler.ExpectedInput.Skip);
+		Host.Press(KeyCode.A);
+		Host.Frame();
+		Assert.Equal(State.ExitingCheckpoint, Play.State);
+		Assert.False(GameObject.Find("Aquire").GetComponent<VWidget>().active);
+	}
+
+	[Fact]
+	public void LastLifeInInfiniteModeEndsInTheSummary()
+	{
+		Play.Gameplay(10, story: false);
+		for (int life = 3; life > 0; life--)
+		{
+			Assert.Equal(life.ToString(), GameObject.Find("LivesLabel").GetComponent<VLabel>().text);
+			Play.Leave();
+			Host.Hold(KeyCode.UpArrow);
+			Play.Until(() => Play.State == State.Dying);
+			Host.Release(KeyCode.UpArrow);
+			Play.Until(() => Application.loadedLevelName != "Gameplay" || Play.Input.m_expectedInput == InputHandler.ExpectedInput.Skip);
+		}
+		Play.Until(() => Application.loadedLevelName == "Summary");
+		Assert.Equal("Summary", Application.loadedLevelName);
+		Assert.False(Play.Controller.m_toOutro);
+	}
 }

@@ -1999,6 +1999,7 @@ public class PlayerController : MonoBehaviour
 	
 	private void EndAttacking(bool autoNext)
 	{
+		ProcessKillCount();
 		m_attacking = false;
 		if (autoNext)
 		{
@@ -2251,6 +2252,7 @@ public class PlayerController : MonoBehaviour
 
 	private void EndRunAttack(bool autoNext)
 	{
+		ProcessKillCount();
 		m_attacking = false;
 		if (autoNext)
 		{
@@ -2260,6 +2262,7 @@ public class PlayerController : MonoBehaviour
 
 	private void EndHorizontalJumpAttack(bool autoNext)
 	{
+		ProcessKillCount();
 		transform.position = Vector3.forward * 5f;
 		m_attacking = false;
 		if (autoNext)
