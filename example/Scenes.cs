@@ -401,15 +401,15 @@ public static class Scenes
 		help.active = false;
 		Add<OpenWindow>(pause.gameObject, o => { o.m_openWindow = helpWindow; o.m_changeOpenActive = true; });
 
-		VWidget cheats = Widget<VWidget>("Cheats", root, 20, 600, 400, 100);
+		VWidget cheats = Widget<VWidget>("Cheats", root, 20, 600, 640, 100);
 		CheatFace[] faces = Enumerable.Range(0, 2).Select(i =>
 		{
-			CheatFace f = Add<CheatFace>(Button("Face" + i, cheats.gameObject, 60 * i, 0, string.Empty).gameObject);
+			CheatFace f = Add<CheatFace>(Button("Face" + i, cheats.gameObject, 210 * i, 0, string.Empty).gameObject);
 			f.m_faces = Enumerable.Range(0, 4).Select(n => Tex("Face" + n)).ToArray();
 			return f;
 		}).ToArray();
 		VLabel status = Label("CheatStatus", cheats.gameObject, 0, 60);
-		Add<ActivateCheatButton>(Button("TryCheat", cheats.gameObject, 200, 0, "Try").gameObject, a =>
+		Add<ActivateCheatButton>(Button("TryCheat", cheats.gameObject, 420, 0, "Try").gameObject, a =>
 		{
 			a.m_buttons = faces; a.m_statusLabel = status; a.m_cheats = Enumerable.Range(0, 10).Select(i => 11 + i % 4 + 10 * (i / 4)).ToArray();
 		});

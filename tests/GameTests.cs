@@ -291,4 +291,138 @@ public class GameTests
 		Assert.Equal("Summary", Application.loadedLevelName);
 		Assert.False(Play.Controller.m_toOutro);
 	}
+
+	static Boss ArenaBoss => Play.Level.m_gameplayBossBlocks[0].transform.Find("Boss").GetComponent<Boss>();
+
+	[Fact]
+	public void BeatingTheBossStopsTheHeroSavesTheWinAndShowsTheSummary()
+	{
+		Play.Menu();
+		Play.Click("BossCheat");
+		Assert.True(Play.Controller.m_bossCheat);
+		Assert.Equal("Deact. Boss", GameObject.Find("BossCheat").GetComponent<VButton>().text);
+		Host.LoadScene("Gameplay");
+		ArenaBoss.m_hits = 1;
+		ArenaBoss.m_attackInterval = 100;
+		Host.Frame();
+		Play.Click("Resume");
+		Play.Until(() => Play.Input.m_expectedInput == InputHandler.ExpectedInput.Skip);
+		Play.Leave();
+		Transform boss = GameObject.FindGameObjectWithTag("Boss").transform;
+		Play.Until(() => boss.position.x < 5);
+		Host.Press(KeyCode.RightArrow);
+		Play.Until(() => Play.State == State.Stopping);
+		Play.Until(() => Application.loadedLevelName == "Summary");
+
+		Assert.True(Play.Controller.m_bossDefeated);
+		Assert.True(Play.Controller.m_toOutro);
+		Assert.Equal(1, PlayerPrefs.GetInt("BossDefeatedOnce"));
+	}
+
+	[Fact]
+	public void BossCheckpointPlaysTheCinematicWithItsDialogsThenWaits()
+	{
+		Play.Gameplay(10);
+		Play.Level.m_checkpointsToBossfight = 0;
+		Play.Level.Regenerate();
+		Host.Frames(5);
+		Play.Leave();
+		Play.Hero.transform.position = new Vector3(-4, 93, 0);
+		Host.Hold(KeyCode.UpArrow);
+		Play.Until(() => Play.State == State.EnteringBossCheckpoint);
+		Host.Release(KeyCode.UpArrow);
+		Play.Until(() => Play.State == State.CinematicBossEntrance);
+		Assert.NotNull(GameObject.Find("CinematicBoss(Clone)"));
+		Play.Until(() => Play.State == State.CinematicBoom);
+		Assert.Equal(0f, Time.timeScale);
+		Assert.Equal("BossTaunt", GameObject.Find("LeftText").GetComponent<VLabel>().text);
+		Host.Press(KeyCode.Space);
+		Play.Until(() => Play.State == State.CinematicBossEscape);
+		Assert.True(GameObject.Find("BrokenGoldenStatue") != null);
+		Assert.Equal("BossFlees", GameObject.Find("RightText").GetComponent<VLabel>().text);
+		Host.Press(KeyCode.Space);
+		Play.Until(() => Play.State == State.WaitingCheckpoint);
+		Assert.Null(GameObject.Find("CinematicBoss(Clone)"));
+		Assert.True(Play.Level.InBossFight());
+	}
+
+	[Fact]
+	public void CheatFacesSpellACodeThatActivatesItsCheat()
+	{
+		Play.Gameplay(10);
+		Play.Click("Face0");
+		Assert.Equal("Face1", GameObject.Find("Face0").GetComponent<VButton>().style.normal.background.name);
+		Play.Click("TryCheat");
+		Assert.True(Play.Hero.IsDoublingBricks());
+		Assert.Equal("DoubleBricks", GameObject.Find("CheatStatus").GetComponent<VLabel>().text);
+
+		Play.Click("Face0");
+		Play.Click("Face0");
+		Play.Click("TryCheat");
+		Assert.Equal("---", GameObject.Find("CheatStatus").GetComponent<VLabel>().text);
+
+		Play.Leave();
+		Play.Input.m_cheats = true;
+		Host.Press(KeyCode.P);
+		Play.Until(() => Play.Hero.IsPowerUpActive());
+	}
+
+	[Fact]
+	public void PauseStopsTimeAndInputUntilResumed()
+	{
+		Play.Gameplay(11);
+		Play.Leave();
+		Play.Click("Pause");
+		Assert.Equal(0f, Time.timeScale);
+		Assert.False(Play.Input.enabled);
+		float x = BlockRoot.position.x;
+		Host.Frames(5);
+		Assert.Equal(x, BlockRoot.position.x);
+
+		Play.Click("Resume");
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(Play.Input.enabled);
+		Assert.False(GameObject.Find("Help").GetComponent<VWidget>().active);
+		Host.Frame();
+		Assert.True(BlockRoot.position.x < x);
+	}
+
+	[Fact]
+	public void SummaryShowsTheRunAndAnyKeyLeaves()
+	{
+		Play.Menu();
+		SummaryCollector run = Play.Controller.GetComponent<SummaryCollector>();
+		run.m_bricksCollected = 12; run.m_checkpoints = 3; run.m_destructionPoints = 40; run.m_distanceTravelled = 250; run.m_totalPoints = 290;
+		Play.Controller.m_selectedCharacter = 1;
+		Host.LoadScene("Summary");
+		Host.Frame();
+		string[] shown = { "Kai", "12", "3", "40", "250", "290" };
+		Assert.All(shown, text => Assert.NotEmpty(World.Drawn(text)));
+		Assert.Equal("SummaryKai", GameObject.Find("Face").GetComponent<VTexture>().texture.name);
+
+		Play.Controller.m_toOutro = true;
+		Host.Press(KeyCode.Space);
+		Play.Until(() => Application.loadedLevelName == "Outro");
+		Host.Frame();
+		Host.Press(KeyCode.Space);
+		Play.Until(() => Application.loadedLevelName == "MainMenu");
+	}
+
+	[Fact]
+	public void CameraZoomsOutToRunAndInAtTheCheckpointOnceEachWay()
+	{
+		Play.Gameplay(11);
+		Animation zoom = Camera.main.GetComponent<Animation>();
+		Host.Press(KeyCode.Space);
+		Host.Frames(2);
+		Assert.True(zoom["Camera_ZoomOut"].time > 0);
+		CameraControl control = GameObject.FindGameObjectWithTag("CameraRail").GetComponent<CameraControl>();
+		control.ZoomOut();
+		Assert.True(World.Logged("Warning", "Camera already zoomed out"));
+		control.ZoomIn();
+		Host.Frame();
+		Assert.True(zoom["Camera_ZoomIn"].time > 0);
+		control.ZoomIn();
+		Assert.True(World.Logged("Warning", "Camera already zoomed in"));
+	}
 }
