@@ -11,6 +11,7 @@ public static class Program
 	public static void Main(string[] args)
 	{
 		Setup(args.Length > 0 ? args[0] : null, Path.Combine(Directory.GetCurrentDirectory(), "game.prefs"));
+		Host.Frame();
 		Console.WriteLine(Report());
 		string line;
 		while ((line = Console.ReadLine()) != null)

@@ -319,7 +319,7 @@ public static class Scenes
 		Add<DeathPrefab>(enemy, d => { d.prefab = Prefab("Explosion"); d.m_dieSound = Sound("Explode"); });
 		Add<HorizontalNindroid>(enemy, h => { h.m_sideSpeed = 2; h.m_destructionPoints = 40; h.m_runSound = Sound("NindroidRun"); });
 
-		GameObject climb = Block("ClimbBlock", 2, true, ("Brick", -4, 15), ("OilyObstacle", 4, 12), ("Platform", 4, 36), ("Spring", -4, 36), ("Obstacle", -4, 30));
+		GameObject climb = Block("ClimbBlock", 2, true, ("Brick", -4, 15), ("OilyObstacle", 4, 12), ("Platform", 4, 36), ("Spring", 4, 24), ("Obstacle", -4, 30));
 		GameObject run = Block("RunBlock", 3, false, ("Brick", 6, 0), ("Obstacle", 20, 0), ("Grabber", 35, 0), ("Enemy", 55, 0));
 		GameObject arena = Block("BossBlock", 4, false);
 		GameObject bossModel = Obj("BossModel", arena);
@@ -457,7 +457,7 @@ public static class Scenes
 			p.m_horizontalJumpTime = 0.6f; p.m_horizontalJumpHeight = 4; p.m_horizontalJumpRollTime = 0.3f;
 			p.m_horizontalAttackTime = 0.5f; p.m_horizontalAttackSpeed = 20; p.m_climbSpeed = 8; p.m_slideSpeed = 4;
 			p.m_horizontalSlideTime = 0.6f; p.m_invincibilityTime = 1; p.m_jumpToPlatformTime = 0.5f; p.m_jumpToPlatformHeight = 0.5f;
-			p.m_maxPlatformAngle = 80; p.m_platformJumpForceFactor = 1; p.m_platformMaxJumpForce = 30; p.m_platformMinJumpForce = 5;
+			p.m_maxPlatformAngle = 80; p.m_platformJumpForceFactor = 1; p.m_platformMaxJumpForce = 30; p.m_platformMinJumpForce = 10;
 			p.m_megaJumpTime = 2; p.m_megaJumpSpeed = 20; p.m_steerForce = 10; p.m_magnetismTime = 5; p.m_magneticDistance = 10;
 			p.m_magneticSpeed = 20; p.m_cloakTime = 5; p.m_spinjitsuTime = 5; p.m_dualKillPoints = 50; p.m_multiKillPoints = 100;
 			p.m_survivalLife = 3; p.m_checkpointsPerPowerup = 1; p.m_runSpeed = 10;

@@ -42,6 +42,8 @@ static class Play
 		Menu();
 		Controller.m_historyMode = story;
 		Controller.m_lastSeed = seed;
+		Controller.GetComponent<SummaryCollector>().m_powerups = global::Menu.pending;
+		global::Menu.pending = 0;
 		Host.LoadScene("Gameplay");
 		Host.Frame();
 		Click("Resume");

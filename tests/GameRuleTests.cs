@@ -1,0 +1,98 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using State = PlayerController.State;
+using PowerUp = PlayerController.PowerUp;
+
+public class GameRuleTests
+{
+	static void ClimbFrom(float x, float y)
+	{
+		Play.Hero.transform.position = new Vector3(x, y, 0);
+		Host.Hold(KeyCode.UpArrow);
+	}
+
+	[Fact]
+	public void PlatformHoldsTheHeroUntilASlingJumpToTheOtherWall()
+	{
+		Play.Gameplay(10);
+		Play.Leave();
+		ClimbFrom(4, 52);
+		Play.Until(() => Play.State == State.StandCharging);
+		Assert.Equal(InputHandler.ExpectedInput.Sling, Play.Input.m_expectedInput);
+		Assert.Equal(new Vector3(4, 57, 0), Play.Position);
+		Host.Frames(10);
+		Assert.True(GameObject.Find("JumpArrow").GetComponent<VWidget>().active);
+		Host.Release(KeyCode.UpArrow);
+		Host.Press(KeyCode.LeftControl);
+		Host.Frame();
+		Assert.Equal(State.StandJumping, Play.State);
+		Play.Until(() => Play.State == State.Idle);
+		Assert.Equal(-4f, Play.Position.x);
+	}
+
+	[Fact]
+	public void SpringThrowsTheHeroToTheOtherWallBeyondTheJumpLimit()
+	{
+		Play.Gameplay(10);
+		Play.Leave();
+		ClimbFrom(4, 41);
+		Play.Until(() => Play.State == State.Jumping);
+		Host.Release(KeyCode.UpArrow);
+		Play.Until(() => Play.State == State.Idle);
+		Assert.Equal(-4f, Play.Position.x);
+		Assert.True(Play.Position.y > 44 + 10);
+	}
+
+	[Fact]
+	public void OilMakesTheHeroSlideAndClimbingCannotStopIt()
+	{
+		Play.Gameplay(10);
+		Play.Leave();
+		ClimbFrom(4, 29);
+		Play.Until(() => Play.State == State.Sliding);
+		float y = Play.Position.y;
+		Host.Release(KeyCode.UpArrow);
+		Host.Frame();
+		Host.Press(KeyCode.UpArrow);
+		Host.Frames(3);
+		Assert.Equal(State.Sliding, Play.State);
+		Assert.True(Play.Position.y < y);
+	}
+
+	static HashSet<PowerUp> Granted(int seed, int times)
+	{
+		Menu.Powerups(6);
+		Play.Gameplay(seed);
+		Play.Leave();
+		Play.Input.m_cheats = true;
+		HashSet<PowerUp> seen = new HashSet<PowerUp>();
+		for (int i = 0; i < times * 60; i++)
+		{
+			if (i % 60 == 0) Host.Press(KeyCode.P);
+			Host.Frame();
+			if (Application.loadedLevelName != "Gameplay") break;
+			seen.Add(Play.Controller.m_activePowerUp);
+		}
+		seen.Remove(PowerUp.None);
+		return seen;
+	}
+
+	[Fact]
+	public void ClimbingLevelsGrantNothingAboveTheMegaJumpAndRunningLevelsNoMegaJump()
+	{
+		HashSet<PowerUp> climbing = Granted(10, 8);
+		Assert.DoesNotContain(climbing, p => p > PowerUp.MegaJump);
+		HashSet<PowerUp> running = Granted(11, 8);
+		Assert.DoesNotContain(PowerUp.MegaJump, running);
+		Assert.True(running.Count > 1);
+	}
+}
+
+static class Menu
+{
+	/// <summary>Unlocks power-ups as a saved story would, before the level loads.</summary>
+	public static void Powerups(int count) { pending = count; }
+	internal static int pending;
+}
