@@ -57,6 +57,12 @@ static class World
 
 	public static Vector2 Center(VWidget w) => w.GetAbsoluteLocation().center;
 
+	/// <summary>Every component of that type on the object and its descendants.</summary>
+	public static T[] All<T>(GameObject root) where T : Component =>
+		Host.components.OfType<T>().Where(c => !c.destroyed && Under(c.transform, root.transform)).ToArray();
+
+	static bool Under(Transform t, Transform root) => t == root || (t.parent != null && Under(t.parent, root));
+
 	public static bool Logged(string level, string text) => Host.Log.Any(l => l.Level == level && l.Message.Contains(text));
 }
 

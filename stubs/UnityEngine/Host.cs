@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 namespace UnityEngine
 {
 	/// <summary>One GUI draw of the last frame's Repaint pass, in screen pixels with y down.</summary>
@@ -171,11 +173,16 @@ namespace UnityEngine
 			if (pendingLevel != null)
 			{
 				string level = pendingLevel;
-				AsyncOperation op = pendingOperation;
 				pendingLevel = null;
-				pendingOperation = null;
 				LoadScene(level);
-				if (op != null) { op.progress = 1; op.isDone = true; }
+			}
+			else if (pendingOperation != null)
+			{
+				AsyncOperation op = pendingOperation;
+				pendingOperation = null;
+				LoadScene(op.level);
+				op.progress = 1;
+				op.isDone = true;
 			}
 		}
 

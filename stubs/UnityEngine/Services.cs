@@ -41,11 +41,11 @@ namespace UnityEngine
 		public static bool runInBackground { get; set; }
 
 		/// <summary>The level loads at the end of the frame.</summary>
-		public static void LoadLevel(string name) { Host.pendingLevel = name; Host.pendingOperation = null; }
+		public static void LoadLevel(string name) { Host.pendingLevel = name; }
+		/// <summary>The level loads at the end of a frame in which no plain load is due.</summary>
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
-			Host.pendingLevel = name;
-			Host.pendingOperation = new AsyncOperation();
+			Host.pendingOperation = new AsyncOperation { level = name };
 			return Host.pendingOperation;
 		}
 		public static void OpenURL(string url) { Host.OpenedUrls.Add(url); }
@@ -58,6 +58,7 @@ namespace UnityEngine
 
 	public class AsyncOperation
 	{
+		internal string level;
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
 	}
