@@ -61,6 +61,23 @@ public class GameRuleTests
 		Assert.True(Play.Position.y < y);
 	}
 
+	[Fact]
+	public void TwoKillsInOneAttackMakeACombo()
+	{
+		Play.Gameplay(11);
+		Play.Leave();
+		Transform root = GameObject.FindGameObjectWithTag("BlockRoot").transform;
+		Transform block = root.GetChild(1);
+		block.Find("Enemy(Clone)").position = block.Find("Obstacle(Clone)").position + Vector3.right * 2;
+		Play.Until(() => root.position.x < -35);
+		Host.Press(KeyCode.RightArrow);
+		Host.Frame();
+		Play.Until(() => Play.State == State.Running);
+		PointCounter points = Play.Hero.GetComponent<PointCounter>();
+		Assert.Equal(1, points.m_combos);
+		Assert.Equal(0, Play.Hero.m_killCount);
+	}
+
 	static HashSet<PowerUp> Granted(int seed, int times)
 	{
 		Menu.Powerups(6);

@@ -94,6 +94,14 @@ public class GameTests
 		Play.Level.Regenerate();
 		Host.Frames(10);
 		Assert.Equal(layout, root.Cast<Transform>().Select(t => t.name + t.position).ToArray());
+		Play.Level.PreCache();
+		Assert.Null(GameObject.Find("Cache"));
+		Assert.Equal(layout, root.Cast<Transform>().Select(t => t.name + t.position).ToArray());
+
+		Transform brick = root.GetChild(1).Find("Brick(Clone)");
+		Play.Level.GetComponent<ObjectPositionFixer>().AddObject(brick.gameObject);
+		Host.Frame();
+		Assert.Equal(new Vector3(0, 15, 0), brick.localPosition);
 	}
 
 	[Fact]
