@@ -172,7 +172,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled = true;
-		public bool isTrigger = true;
 		internal virtual bool Overlaps(Collider other) => false;
 	}
 
@@ -264,7 +263,6 @@ namespace UnityEngine
 	public class Font : Object
 	{
 		public Material material;
-		public Font() { }
 		public Font(string name) { this.name = name; material = new Material((Shader)null) { name = name }; }
 	}
 
@@ -285,7 +283,6 @@ namespace UnityEngine
 
 	public class GUIText : Behaviour
 	{
-		public string text = string.Empty;
 		public Font font;
 		public Material material;
 		public Vector2 pixelOffset;

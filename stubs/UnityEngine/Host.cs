@@ -63,7 +63,6 @@ namespace UnityEngine
 		public static readonly List<string> Sounds = new List<string>();
 		public static readonly List<Material> Blits = new List<Material>();
 		public static bool QuitRequested;
-		public static bool EchoLog;
 
 		public static void Register(string scene, Action builder) { scenes[scene] = builder; }
 

@@ -155,7 +155,6 @@ namespace UnityEngine
 		static void Write(string level, object message)
 		{
 			Host.Log.Add(new LogEntry { Level = level, Message = message?.ToString() ?? "Null" });
-			if (Host.EchoLog) Console.Error.WriteLine(level + ": " + message);
 		}
 		public static void Log(object message) => Write("Log", message);
 		public static void LogWarning(object message) => Write("Warning", message);
