@@ -62,7 +62,7 @@ public class GameTests
 		Host.LoadScene("GameplayDigiverso");
 		Host.Frame();
 		Transform hero = Play.Hero.transform;
-		Assert.Single(hero.Cast<Transform>().Where(t => t.name == "Model"));
+		Assert.Single(hero.Cast<Transform>(), t => t.name == "Model");
 		Assert.Equal(2, hero.GetComponent<CharacterSelector>().m_selectedCharacter);
 		Assert.Equal("SlashJay", hero.Find("LeftAttackPlane").renderer.material.mainTexture.name);
 		Assert.True(hero.Find("Spinjitsu/Particles2").gameObject.activeSelf);
