@@ -51,7 +51,8 @@ namespace UnityEngine
 		public static int SystemMemorySize = 1024;
 		public static string DeviceModel = "Stand-in";
 		public static string[] QualityNames = new string[0];
-		public static string ResourcesFolder = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+		static readonly string defaultResources = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources");
+		public static string ResourcesFolder = defaultResources;
 		/// <summary>Where PlayerPrefs.Save writes and where they are read from; null keeps them in memory.</summary>
 		public static string PlayerPrefsFile { get { return PlayerPrefs.file; } set { PlayerPrefs.Open(value); } }
 
@@ -251,7 +252,7 @@ namespace UnityEngine
 			Step = 1 / 30f; ScreenWidth = 1024; ScreenHeight = 768;
 			Platform = RuntimePlatform.WindowsPlayer; IsWebPlayer = false; IsEditor = false;
 			AbsoluteURL = string.Empty; Language = SystemLanguage.English;
-			SystemMemorySize = 1024; QualityNames = new string[0]; QualitySettings.level = 0;
+			SystemMemorySize = 1024; QualityNames = new string[0]; QualitySettings.level = 0; ResourcesFolder = defaultResources;
 			Application.loadedLevelName = string.Empty;
 			PlayerPrefs.Open(null);
 			Draws.Clear(); OpenedUrls.Clear(); PageCalls.Clear(); Log.Clear(); Sounds.Clear(); Blits.Clear();

@@ -76,7 +76,6 @@ namespace UnityEngine
 		}
 
 		public T AddComponent<T>() where T : Component => (T)Attach((Component)Activator.CreateInstance(typeof(T), true), true);
-		public Component AddComponent(Type type) => Attach((Component)Activator.CreateInstance(type, true), true);
 
 		public T GetComponent<T>() where T : class
 		{
@@ -154,11 +153,9 @@ namespace UnityEngine
 		public Animation animation => owner.animation;
 		public Collider collider => owner.collider;
 		public void SendMessage(string methodName) => owner.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => owner.SendMessage(methodName, value);
 		public void SendMessage(string methodName, SendMessageOptions options) => owner.SendMessage(methodName, options);
 		public void SendMessage(string methodName, object value, SendMessageOptions options) => owner.SendMessage(methodName, value, options);
 		public void BroadcastMessage(string methodName, object value) => owner.BroadcastMessage(methodName, value);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => owner.BroadcastMessage(methodName, options);
 
 		/// <summary>Engine components copy their own state when their object is instantiated.</summary>
 		internal virtual void CopyFrom(Component source, Func<object, object> map) { Serializer.CopyAllFields(source, this, map); }
