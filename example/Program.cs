@@ -14,11 +14,9 @@ public static class Program
 		Host.Frame();
 		Console.WriteLine(Report());
 		string line;
-		while ((line = Console.ReadLine()) != null)
-		{
-			if (!Run(line)) break;
+		while ((line = Console.ReadLine()) != null && Run(line))
 			Console.WriteLine(Report());
-		}
+		Host.Quit();
 	}
 
 	/// <summary>The host's settings, the scenes, and the first scene loaded.</summary>
@@ -42,14 +40,22 @@ public static class Program
 		string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 		if (words.Length == 0) return true;
 		string arg = words.Length > 1 ? words[1].Trim() : string.Empty;
+		GameObject target = GameObject.Find(arg);
+		VWidget widget = target != null ? target.GetComponent<VWidget>() : null;
 		switch (words[0])
 		{
 			case "key": Host.Press(Key(arg)); Host.Frame(); break;
-			case "hold": Host.Hold(Key(arg)); Host.Frame(); break;
-			case "release": Host.Release(Key(arg)); Host.Frame(); break;
+			case "hold":
+				if (widget != null) Host.MouseDown(0, widget.GetAbsoluteLocation().center);
+				else Host.Hold(Key(arg));
+				Host.Frame();
+				break;
+			case "release":
+				if (widget != null) Host.MouseUp(0, widget.GetAbsoluteLocation().center);
+				else Host.Release(Key(arg));
+				Host.Frame();
+				break;
 			case "click":
-				GameObject target = GameObject.Find(arg);
-				VWidget widget = target != null ? target.GetComponent<VWidget>() : null;
 				if (widget == null) { Console.WriteLine("no widget named " + arg); return true; }
 				Host.Click(widget.GetAbsoluteLocation().center);
 				Host.Frame();
@@ -58,12 +64,12 @@ public static class Program
 			case "quit": return false;
 			default: Console.WriteLine("unknown command: " + words[0]); break;
 		}
-		return true;
+		return !Host.QuitRequested;
 	}
 
 	static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 
-	/// <summary>The scene, the time, in Gameplay the hero and the HUD's score, bricks and lives, then the texts drawn.</summary>
+	/// <summary>The scene, the time, in Gameplay the hero and the HUD's score, bricks and lives, then the texts drawn and the URLs opened.</summary>
 	public static string Report()
 	{
 		string report = string.Format(CultureInfo.InvariantCulture, "{0} t={1:F2}", Application.loadedLevelName, Time.time);
@@ -77,6 +83,9 @@ public static class Program
 				GameObject.Find("LivesLabel").GetComponent<VLabel>().text);
 		}
 		string[] texts = Host.Draws.Where(d => d.Kind != "Texture" && !string.IsNullOrEmpty(d.Text)).Select(d => d.Text.Replace("\n", " ")).Distinct().ToArray();
-		return texts.Length == 0 ? report : report + Environment.NewLine + "  " + string.Join(" | ", texts);
+		if (texts.Length > 0) report += Environment.NewLine + "  " + string.Join(" | ", texts);
+		foreach (string url in Host.OpenedUrls) report += Environment.NewLine + "  opened " + url;
+		Host.OpenedUrls.Clear();
+		return report;
 	}
 }

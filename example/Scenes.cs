@@ -133,13 +133,59 @@ public static class Scenes
 		}
 		VWidget menu = Root("Menu");
 		Add<PlayMusic>(menu.gameObject, p => p.m_music = MusicController.Music.MainMenu);
-		foreach ((string name, bool story, float y) in new[] { ("Story", true, 200f), ("Infinite", false, 300f) })
+		Add<LocaleDebug>(menu.gameObject);
+		VTexture background = Widget<VTexture>("Background", menu.gameObject, 0, 0, 1024, 768);
+		background.texture = Tex("Background");
+		background.zOrder = -1;
+		Add<TextureStretch>(background.gameObject, t => { t.m_mode = TextureStretch.StrechMode.RelativeHeight; t.m_height = 1; });
+		VLabel title = Label("Title", menu.gameObject, -300, 60, "Title");
+		title.animations = new[] { new VAnimation { name = "default", length = 1, positionKeys = new VVector2Key[0], scaleKeys = new VVector2Key[0],
+			rotationKeys = new VFloatKey[0], alphaKeys = new[] { new VFloatKey { time = 0, keyValue = 0 }, new VFloatKey { time = 1, keyValue = 1 } } } };
+		Add<AutoPlayDefaultAnimation>(title.gameObject);
+		Add<MoveWidget>(title.gameObject, m => { m.m_finalPosition = new Vector2(362, 60); m.m_time = 1; });
+
+		Window main = Window("Main", menu.gameObject, true);
+		Window digiverse = Window("DigiverseWindow", menu.gameObject), options = Window("Options", menu.gameObject);
+		Window help = Window("HelpWindow", menu.gameObject), terms = Window("Terms", menu.gameObject);
+		foreach ((string name, bool story, float y) in new[] { ("Story", true, 160f), ("Infinite", false, 280f) })
 		{
-			VButton b = Button(name, menu.gameObject, 412, y);
+			VButton b = Button(name, main.gameObject, 412, y);
 			Add<ModeSelect>(b.gameObject, m => m.m_historyMode = story);
 			Add<SceneChangerButton>(b.gameObject, s => { s.m_newScene = "CharacterSelector"; s.m_dealy = 0.1f; });
 		}
-		VButton sound = Button("Sound", menu.gameObject, 412, 400);
+		Add<SkipSelectionIntro>(GameObject.Find("Story"), s => s.m_sceneOnLoad = "Gameplay");
+		VButton locked = Button("Locked", main.gameObject, 620, 220, "Locked");
+		VLabel lockedLabel = Label("LockedLabel", main.gameObject, 680, 230, "Beat the boss first");
+		lockedLabel.active = false;
+		Add<ShowWidget>(locked.gameObject, s => { s.m_widget = lockedLabel; s.show = true; });
+		Add<OpenWindowClickButton>(Button("Digiverse", main.gameObject, 412, 220).gameObject, o =>
+		{
+			o.m_comparisonType = OpenWindowClickButton.BoolType.DigiverseAvailable; o.m_openWindow = digiverse; o.m_changeOpenActive = true;
+			o.m_closeWindow = main; o.m_buttonToClick = locked;
+		});
+		Open(Button("OptionsButton", main.gameObject, 412, 340, "Options"), options, main);
+		Open(Button("Help", main.gameObject, 412, 400), help, main);
+		Add<BossCheatButton>(Button("BossCheat", main.gameObject, 412, 460, "Act. Boss").gameObject);
+		Add<OpenURLButton>(Button("Cookies", main.gameObject, 20, 700).gameObject, o => o.m_url = "CookiesPolicy");
+		Add<OpenURLButton>(Button("Privacy", main.gameObject, 240, 700).gameObject, o => o.m_url = "PrivacyPolicy");
+		foreach (string name in new[] { "Cookies", "Privacy" }) Add<WebVisible>(GameObject.Find(name), w => w.m_visibleOnWeb = true);
+		VButton site = Button("Site", main.gameObject, 460, 700);
+		Add<LinkButton>(site.gameObject, l => l.m_url = "http://localhost/site");
+		Add<PlatformVisible>(site.gameObject, p => p.m_platforms = new[] { RuntimePlatform.WindowsPlayer, RuntimePlatform.OSXPlayer, RuntimePlatform.LinuxPlayer });
+		VButton parents = Button("Parents", main.gameObject, 680, 700);
+		Add<PressWhileButton>(parents.gameObject, p => { p.m_seconds = 1; p.m_action = PressWhileButton.Action.OpenWindow; p.m_closeWindow = main; p.m_openWindow = terms; });
+		Add<AndroidVisible>(parents.gameObject, a => a.m_visibleOnAndroid = false);
+
+		foreach ((string name, string text, bool story, float y) in new[] { ("DigiStory", "Story", true, 200f), ("DigiInfinite", "Infinite", false, 260f) })
+		{
+			VButton b = Button(name, digiverse.gameObject, 412, y, text);
+			Add<ModeSelect>(b.gameObject, m => { m.m_historyMode = story; m.m_digiverse = true; });
+			Add<SceneChangerButton>(b.gameObject, s => { s.m_newScene = "CharacterSelector"; s.m_dealy = 0.1f; });
+		}
+		Add<SkipSelectionIntro>(GameObject.Find("DigiStory"), s => { s.digiverse = true; s.m_sceneOnLoad = "GameplayDigiverso"; });
+		Open(Button("DigiBack", digiverse.gameObject, 412, 320, "Back"), main, digiverse);
+
+		VButton sound = Button("Sound", options.gameObject, 412, 200);
 		Widget<VTexture>("Speaker", sound.gameObject, 0, 0, 40, 40);
 		Add<SoundButton>(sound.gameObject, s =>
 		{
@@ -147,17 +193,53 @@ public static class Scenes
 			s.m_onSpeakerTexture = Tex("SpeakerOn"); s.m_offSpeakerTexture = Tex("SpeakerOff");
 			s.m_soundOn = "Sound on"; s.m_soundOff = "Sound off";
 		});
-		Add<BossCheatButton>(Button("BossCheat", menu.gameObject, 412, 500, "Act. Boss").gameObject);
+		Add<Mute>(Button("Mute", options.gameObject, 412, 260).gameObject, m => { m.m_normalMute = Tex("Muted"); m.m_hoverMute = Tex("MutedHover"); m.m_activeMute = Tex("MutedActive"); });
+		VButton hq = Button("HQ", options.gameObject, 412, 320);
+		Add<HQSwitch>(hq.gameObject, h => { h.m_hqText = "High quality"; h.m_lqText = "Low quality"; h.m_onButtonTexture = Tex("HQOn"); h.m_offButtonTexture = Tex("HQOff"); });
+		Add<MemoryVisible>(hq.gameObject);
+		Add<DelSaveButton>(Button("DelSave", options.gameObject, 412, 380, "Delete save").gameObject);
+		Open(Button("OptionsBack", options.gameObject, 412, 440, "Back"), main, options);
+
+		GameObject arrows = Widget<VWidget>("Arrows", help.gameObject, 0, 0, 0, 0).gameObject;
+		foreach (int page in new[] { 1, 2, 3 }) Label("Page" + page, help.gameObject, 362, 200, "Help" + page);
+		VButton prev = Button("Prev", arrows, 112, 600), next = Button("Next", arrows, 712, 600), exit = Button("Exit", arrows, 412, 600);
+		foreach (VButton b in new[] { prev, next, exit }) { b.buttonId = b.name.ToLower(); Add<HelpButton>(b.gameObject); }
+		Add<HelpController>(help.gameObject, h => { h.prevButton = prev; h.nextButton = next; h.m_backWindow = main; });
+
+		VLabel termsText = Label("TermsText", terms.gameObject, 212, 100);
+		Add<TermsText>(termsText.gameObject, t => t.m_baseName = "terms_");
+		Add<Scroll>(terms.gameObject, s => { s.m_widgetToMove = termsText; s.m_maxScroll = 200; s.m_speed = 1; });
+		Open(Button("TermsBack", terms.gameObject, 412, 650, "Back"), main, terms);
 	}
+
+	/// <summary>A window of the menu: tagged as the engine's scene keeps it, hidden unless it begins active.</summary>
+	static Window Window(string name, GameObject parent, bool beginActive = false)
+	{
+		VWidget widget = Widget<VWidget>(name, parent, 0, 0, 0, 0);
+		widget.tag = "VisualGUI";
+		widget.active = beginActive;
+		return Add<Window>(widget.gameObject, w => w.m_beginActive = beginActive);
+	}
+
+	static void Open(VButton button, Window open, Window close) =>
+		Add<OpenWindow>(button.gameObject, o => { o.m_openWindow = open; o.m_closeWindow = close; o.m_changeOpenActive = true; });
 
 	static void Loading()
 	{
 		Camera();
-		VFillingBar bar = Widget<VFillingBar>("LoadingBar", Root("Loading").gameObject, 312, 600, 400, 20);
+		VWidget root = Root("Loading");
+		VFillingBar bar = Widget<VFillingBar>("LoadingBar", root.gameObject, 312, 600, 400, 20);
 		bar.fill = Tex("LoadingFill");
 		bar.fillSize = new Vector2(400, 20);
 		bar.max = 1;
 		Add<LoadingBar>(bar.gameObject);
+		VTexture spinner = Widget<VTexture>("Spinner", root.gameObject, 472, 300, 80, 80);
+		spinner.texture = Tex("Spinner");
+		Add<RotateTexture>(spinner.gameObject, r => r.speed = 180);
+		VAnimatedTexture runner = Widget<VAnimatedTexture>("Runner", root.gameObject, 472, 450, 80, 80);
+		runner.frames = Enumerable.Range(0, 4).Select(i => Tex("Run" + i)).ToArray();
+		runner.texture = runner.frames[0];
+		runner.speed = 8;
 	}
 
 	static void CharacterSelector()
@@ -165,6 +247,12 @@ public static class Scenes
 		GameObject pivot = Obj("CameraPivot");
 		Camera(pivot, -10);
 		Animation[] poses = Heroes.Select((h, i) => Anim(Obj(h, null, i * 3), 1, "selection_screen_focus", "selection_screen")).ToArray();
+		foreach (Animation pose in poses)
+		{
+			Obj("Model", pose.gameObject);
+			Add<RotateModel>(pose.gameObject, r => r.m_rotationSpeed = new Vector3(0, 30, 0));
+		}
+		Add<Rotate>(Obj("Emblem", null, 4.5f, 3), r => r.m_rotationSpeed = new Vector3(0, 0, 45));
 		VWidget ui = Root("Selection");
 		VButton select = Button("Select", ui.gameObject, 412, 650);
 		Add<SelectionController>(Obj("SelectionController"), s =>
@@ -288,7 +376,13 @@ public static class Scenes
 	{
 		GameObject rail = Obj("CameraRail", null, 0, 0, "CameraRail");
 		Add<CameraControl>(rail);
-		Anim(Camera(rail).gameObject, 0.5f, "Camera_ZoomIn", "Camera_ZoomOut");
+		Camera camera = Camera(rail);
+		Anim(camera.gameObject, 0.5f, "Camera_ZoomIn", "Camera_ZoomOut");
+		if (Application.loadedLevelName == "GameplayDigiverso")
+		{
+			Add<EdgeDetectEffect>(camera.gameObject, e => { e.shader = Shader.Find("EdgeDetect"); e.threshold = 0.2f; });
+			Add<ColorCorrectionEffect>(camera.gameObject, c => { c.shader = Shader.Find("ColorCorrection"); c.textureRamp = Tex("Ramp"); });
+		}
 		Box(Obj("LeftWallCollider", rail, -5, 0, "WallCollider"), 1, 100);
 		Box(Obj("RightWallCollider", rail, 5, 0, "WallCollider"), 1, 100);
 		Obj("BlockRoot", null, 0, 0, "BlockRoot");
@@ -296,6 +390,7 @@ public static class Scenes
 		// Prefabs the level is made of.
 		GameObject points = Prefab("Points");
 		Add<TextMesh>(points);
+		Add<Lifetime>(points, l => l.m_lifetime = 1);
 		GameObject brick = Solid("Brick", "Brick");
 		Add<Brick>(brick, b => { b.m_points = 10; b.m_value = 1; b.m_pointPrefab = points; b.m_grabSound = Sound("Brick"); });
 		GameObject rock = Solid("Obstacle", "Obstacle");
@@ -316,7 +411,9 @@ public static class Scenes
 		Add<Grabber>(grabber, g => { g.m_grabbingPoint = grabber.transform.Find("GrabbingPoint"); g.m_isDestructable = true; g.m_destructionPoints = 30; });
 		GameObject enemy = Solid("Enemy", "HNindroid");
 		Anim(enemy.transform.Find("Model").gameObject, 0.5f, "run_nindroid", "run_airattack_nindroid");
-		Add<DeathPrefab>(enemy, d => { d.prefab = Prefab("Explosion"); d.m_dieSound = Sound("Explode"); });
+		GameObject explosion = Prefab("Explosion");
+		Add<Lifetime>(explosion, l => l.m_lifetime = 1);
+		Add<DeathPrefab>(enemy, d => { d.prefab = explosion; d.m_dieSound = Sound("Explode"); });
 		Add<HorizontalNindroid>(enemy, h => { h.m_sideSpeed = 2; h.m_destructionPoints = 40; h.m_runSound = Sound("NindroidRun"); });
 
 		GameObject climb = Block("ClimbBlock", 2, true, ("Brick", -4, 15), ("OilyObstacle", 4, 12), ("Platform", 4, 36), ("Spring", 4, 24), ("Obstacle", -4, 30));

@@ -19,14 +19,6 @@ public class MenuTests
 		return go;
 	}
 
-	static VButton Button(string name, GameObject parent = null, float x = 0)
-	{
-		VButton b = World.Widget<VButton>(name, parent?.GetComponent<VWidget>(), new Rect(x, 0, 100, 40));
-		b.textColors = new Color[3]; b.hoverTextColors = new Color[3]; b.hoverActive = new bool[3]; b.textFonts = new Font[3];
-		b.buttonId = name;
-		return b;
-	}
-
 	[Fact]
 	public void SceneControllerWakesOnceAndSavedProgressComesBack()
 	{
@@ -61,21 +53,11 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void OlderSaveVersionsReadOnlyTheirKeysAndErasingForgetsEverything()
+	public void OlderSaveVersionsReadOnlyTheirKeysAndDeletingTheSaveLastsPastQuitting()
 	{
-		World.Reset();
-		PlayerPrefs.SetInt("Version", 2);
-		PlayerPrefs.SetInt("LastCheckpoint", 5);
-		PlayerPrefs.SetInt("LastCheckpointDigiverse", 6);
-		PlayerPrefs.SetInt("BossDefeatedOnce", 1);
-		PlayerPrefs.SetInt("BricksDigi", 8);
-		Host.Register("Menu", () =>
-		{
-			World.Camera();
-			SceneControllerObject();
-			Button("Delete").gameObject.AddComponent<DelSaveButton>();
-		});
-		Host.LoadScene("Menu");
+		string prefs = Path.GetTempFileName();
+		File.WriteAllLines(prefs, new[] { "Version\t2", "LastCheckpoint\t5", "LastCheckpointDigiverse\t6", "BossDefeatedOnce\t1", "BricksDigi\t8" });
+		Program.Setup(null, prefs);
 		Assert.Equal(5, Controller.m_lastCheckpointReached);
 		Assert.Equal(0, Controller.m_lastCheckpointReachedDigi);
 		Assert.False(Controller.m_bossDefeatedOnce);
@@ -84,10 +66,13 @@ public class MenuTests
 		Assert.Equal(0, Controller.GetComponent<SummaryCollector>().m_bricksCollected);
 
 		Host.Frame();
-		Host.Click(World.Center(GameObject.Find("Delete").GetComponent<VWidget>()));
-		Host.Frame();
+		Play.Click("OptionsButton");
+		Play.Click("DelSave");
 		Assert.Equal(0, PlayerPrefs.GetInt("Version"));
-		Assert.Equal(0, PlayerPrefs.GetInt("LastCheckpoint"));
+		Host.Quit();
+		Program.Setup(null, prefs);
+		Assert.Equal(0, Controller.m_lastCheckpointReached);
+		File.Delete(prefs);
 	}
 
 	[Fact]
@@ -169,8 +154,6 @@ public class MenuTests
 	{
 		Play.Menu();
 		GameObject story = GameObject.Find("Story");
-		SkipSelectionIntro skip = story.AddComponent<SkipSelectionIntro>();
-		skip.m_sceneOnLoad = "Gameplay";
 		Play.Controller.m_lastCheckpointReached = 0;
 		Play.Click("Story");
 		Assert.Equal("CharacterSelector", story.GetComponent<SceneChangerButton>().m_newScene);
@@ -210,97 +193,90 @@ public class MenuTests
 		Assert.Equal(0, Play.Controller.GetComponent<SummaryCollector>().m_bricksCollected);
 	}
 
-	static Window WindowWith(string name, float x, params string[] buttons)
+	static VWidget Widget(string name) => GameObject.Find(name).GetComponent<VWidget>();
+	static bool Greyed(string name) => GameObject.Find(name).GetComponent<VButton>().greyed;
+
+	[Fact]
+	public void WindowsGreyTheOthersButtonsAndGoBack()
 	{
-		VWidget w = World.Widget<VWidget>(name, null, new Rect(x, 0, 300, 300));
-		foreach (string b in buttons) Button(b, w.gameObject, buttons.ToList().IndexOf(b) * 110);
-		return w.gameObject.AddComponent<Window>();
+		Play.Menu();
+		Assert.True(Greyed("DelSave"));
+		Assert.False(Greyed("Story"));
+		Assert.False(Widget("Options").active);
+
+		Play.Click("OptionsButton");
+		Assert.False(Greyed("DelSave"));
+		Assert.True(Greyed("Story"));
+		Assert.False(Widget("Main").active);
+		Assert.True(Widget("Options").active);
+
+		Play.Click("OptionsBack");
+		Assert.True(Widget("Main").active);
+		Assert.False(Widget("Options").active);
+		Assert.False(Greyed("Story"));
+		Assert.True(Greyed("DelSave"));
 	}
 
 	[Fact]
-	public void WindowsGreyTheOthersButtonsAndOpenOnlyWhenAllowed()
+	public void TheDigiverseOpensOnceASavedBossWinAndItsStoryReachesItsLevel()
 	{
-		Window menu = null, extra = null;
-		World.Load(() =>
-		{
-			SceneControllerObject();
-			menu = WindowWith("Menu", 0, "Open", "Digi", "Show");
-			menu.m_beginActive = true;
-			extra = WindowWith("Extra", 400, "Back");
-			OpenWindow open = GameObject.Find("Open").AddComponent<OpenWindow>();
-			open.m_openWindow = extra; open.m_closeWindow = menu; open.m_changeOpenActive = true;
-			OpenWindowClickButton digi = GameObject.Find("Digi").AddComponent<OpenWindowClickButton>();
-			digi.m_openWindow = extra; digi.m_closeWindow = menu; digi.m_buttonToClick = GameObject.Find("Show").GetComponent<VButton>();
-			ShowWidget show = GameObject.Find("Show").AddComponent<ShowWidget>();
-			show.m_widget = extra.GetComponent<VWidget>(); show.show = false;
-		});
+		string prefs = Path.GetTempFileName();
+		Program.Setup(null, prefs);
 		Host.Frame();
-		Assert.True(GameObject.Find("Back").GetComponent<VButton>().greyed);
-		Assert.False(GameObject.Find("Open").GetComponent<VButton>().greyed);
+		Play.Click("Digiverse");
+		Assert.True(Widget("LockedLabel").active);
+		Assert.False(Widget("DigiverseWindow").active);
 
-		Play.Click("Open");
-		Assert.False(GameObject.Find("Back").GetComponent<VButton>().greyed);
-		Assert.True(GameObject.Find("Open").GetComponent<VButton>().greyed);
-		Assert.False(menu.GetComponent<VWidget>().active);
-		Assert.True(extra.GetComponent<VWidget>().active);
-
-		menu.Activate();
-		menu.GetComponent<VWidget>().active = true;
-		Host.Frame();
-		Play.Click("Digi");
-		Assert.False(extra.GetComponent<VWidget>().active);
 		Controller.m_bossDefeatedOnce = true;
-		Play.Click("Digi");
-		Assert.False(menu.GetComponent<VWidget>().active);
-		Assert.False(GameObject.Find("Back").GetComponent<VButton>().greyed);
+		Controller.SaveData();
+		Program.Setup(null, prefs);
+		Host.Frame();
+		Play.Click("Digiverse");
+		Assert.False(Widget("Main").active);
+		Play.Click("DigiStory");
+		Assert.True(Controller.m_digiverse && Controller.m_historyMode);
+		Play.Until(() => Application.loadedLevelName == "CharacterSelector");
+		Host.Frames(20);
+		Play.Click("Select");
+		Play.Until(() => Application.loadedLevelName == "IntroDigiverse");
+		for (int i = 0; i < 3; i++) { Host.Press(KeyCode.Space); Host.Frames(5); }
+		Play.Until(() => Application.loadedLevelName == "GameplayDigiverso");
+		File.Delete(prefs);
 	}
 
 	[Fact]
-	public void LongPressOpensItsWindowAndHelpPagesWrapAndHideTheirArrows()
+	public void LongPressOpensTheTermsAndHelpPagesWrapAndHideTheirArrows()
 	{
-		HelpController help = null;
-		World.Load(() =>
-		{
-			SceneControllerObject();
-			Window start = WindowWith("Start", 0, "Hold");
-			start.m_beginActive = true;
-			Window helpWindow = WindowWith("HelpWindow", 400);
-			GameObject pages = World.Widget<VWidget>("Pages", helpWindow.GetComponent<VWidget>(), new Rect(0, 0, 300, 300)).gameObject;
-			GameObject arrows = World.Widget<VWidget>("Arrows", pages.GetComponent<VWidget>(), new Rect(0, 0, 300, 40)).gameObject;
-			VButton prev = Button("prev", arrows, 0), next = Button("next", arrows, 110);
-			foreach (int i in new[] { 1, 2, 3 }) World.Widget<VWidget>("Page" + i, pages.GetComponent<VWidget>(), new Rect(0, 50, 10, 10));
-			foreach (VButton b in new[] { prev, next }) b.gameObject.AddComponent<HelpButton>();
-			help = pages.AddComponent<HelpController>();
-			help.prevButton = prev; help.nextButton = next; help.m_backWindow = start;
-			PressWhileButton hold = GameObject.Find("Hold").AddComponent<PressWhileButton>();
-			hold.m_seconds = 1; hold.m_action = PressWhileButton.Action.OpenWindow; hold.m_closeWindow = start; hold.m_openWindow = helpWindow;
-		});
-		Host.Frame();
+		Play.Menu();
+		HelpController help = GameObject.Find("HelpWindow").GetComponent<HelpController>();
 		Assert.False(help.prevButton.active);
 		Assert.True(help.nextButton.active);
 
-		Vector2 hold = World.Center(GameObject.Find("Hold").GetComponent<VWidget>());
+		Vector2 hold = World.Center(Widget("Parents"));
 		Host.MouseDown(0, hold);
 		Host.Frames(10);
 		Host.MouseUp(0, hold);
 		Host.Frame();
-		Assert.True(GameObject.Find("Start").GetComponent<VWidget>().active);
+		Assert.True(Widget("Main").active);
 		Host.MouseDown(0, hold);
 		Host.Frames(40);
 		Host.MouseUp(0, hold);
 		Host.Frame();
-		Assert.False(GameObject.Find("Start").GetComponent<VWidget>().active);
-		Assert.True(GameObject.Find("HelpWindow").GetComponent<VWidget>().active);
+		Assert.False(Widget("Main").active);
+		Assert.True(Widget("Terms").active);
+		Play.Click("TermsBack");
 
-		Play.Click("next");
-		Play.Click("next");
-		Assert.True(GameObject.Find("Page3").GetComponent<VWidget>().active);
+		Play.Click("Help");
+		Play.Click("Next");
+		Play.Click("Next");
+		Assert.True(Widget("Page3").active);
 		Assert.False(help.nextButton.active);
 		help.Next();
-		Assert.True(GameObject.Find("Page1").GetComponent<VWidget>().active);
+		Assert.True(Widget("Page1").active);
 		help.Prev();
-		Assert.True(GameObject.Find("Page3").GetComponent<VWidget>().active);
-		help.Hide();
-		Assert.True(GameObject.Find("Start").GetComponent<VWidget>().active);
+		Assert.True(Widget("Page3").active);
+		Play.Click("Exit");
+		Assert.False(Widget("HelpWindow").active);
+		Assert.True(Widget("Main").active);
 	}
 }

@@ -18,6 +18,7 @@ public class SettingsTests
 		Play.Controller.GetComponent<MusicController>().Play(MusicController.Music.MainMenu);
 		Assert.Single(Host.Sounds, "MainMenuMusic");
 
+		Play.Click("OptionsButton");
 		Play.Click("Sound");
 		Assert.False(Play.Controller.m_sound);
 		Assert.Equal("Sound off", GameObject.Find("Sound").GetComponent<VButton>().text);
@@ -32,26 +33,24 @@ public class SettingsTests
 	public void MuteTexturesAndQualitySwitchFollowTheirFlags()
 	{
 		Play.Menu();
-		GameObject mute = GameObject.Find("BossCheat");
-		mute.GetComponent<VButton>().style.normal.background = World.Texture("speaker");
-		Mute m = mute.AddComponent<Mute>();
-		m.m_normalMute = World.Texture("muted");
-		Play.Controller.m_sound = false;
-		mute.SendMessage("OnClick");
+		Play.Click("OptionsButton");
+		VButton mute = GameObject.Find("Mute").GetComponent<VButton>();
+		Texture2D speaker = mute.style.normal.background;
+		Play.Click("Mute");
+		Assert.False(Play.Controller.m_sound);
+		Assert.Equal("Muted", mute.style.normal.background.name);
+		Assert.Equal("MutedHover", mute.style.hover.background.name);
+		Play.Click("Mute");
 		Assert.True(Play.Controller.m_sound);
-		Assert.Equal("speaker", mute.GetComponent<VButton>().style.normal.background.name);
-		mute.SendMessage("OnClick");
-		Assert.Equal("muted", mute.GetComponent<VButton>().style.normal.background.name);
+		Assert.Same(speaker, mute.style.normal.background);
 
-		HQSwitch hq = GameObject.Find("Infinite").AddComponent<HQSwitch>();
-		hq.m_hqText = "High"; hq.m_lqText = "Low"; hq.m_onButtonTexture = World.Texture("on"); hq.m_offButtonTexture = World.Texture("off");
-		Host.Frame();
-		Assert.Equal("High", hq.GetComponent<VButton>().text);
-		hq.SendMessage("OnClick");
+		VButton hq = GameObject.Find("HQ").GetComponent<VButton>();
+		Assert.Equal("High quality", hq.text);
+		Play.Click("HQ");
 		Assert.False(Play.Controller.m_hq);
 		Assert.Equal(0, QualitySettings.GetQualityLevel());
-		Assert.Equal("Low", hq.GetComponent<VButton>().text);
-		Assert.Equal("off", hq.GetComponent<VButton>().style.normal.background.name);
+		Assert.Equal("Low quality", hq.text);
+		Assert.Equal("HQOff", hq.style.normal.background.name);
 	}
 
 	/// <summary>A one-request web server on this machine that the game reaches as its proxy.</summary>
@@ -89,9 +88,7 @@ public class SettingsTests
 		Assert.Equal("http://links.test/privacy", Play.Controller.GetURL(SceneController.LegalTextType.Privacy));
 		Assert.InRange(DateTime.Parse(PlayerPrefs.GetString("NextLinksCheckout")), DateTime.Now.AddMinutes(55), DateTime.Now.AddMinutes(61));
 
-		GameObject go = GameObject.Find("Story");
-		go.AddComponent<OpenURLButton>().m_url = "CookiesPolicy";
-		go.SendMessage("OnClick");
+		Play.Click("Cookies");
 		Assert.Equal("http://links.test/cookies", Host.OpenedUrls.Last());
 	}
 
@@ -105,12 +102,9 @@ public class SettingsTests
 		});
 		Assert.True(World.Logged("Log", "While downloading urls, I've got: 500"));
 		Assert.Equal("http://legal.example/go/7/privacy", Play.Controller.GetURL(SceneController.LegalTextType.Privacy));
-		GameObject go = GameObject.Find("Story");
-		go.AddComponent<OpenURLButton>().m_url = "PrivacyPolicy";
-		go.AddComponent<LinkButton>().m_url = "http://links.test/help";
-		go.SendMessage("OnClick");
-		Assert.Contains("http://legal.example/go/7/privacy", Host.OpenedUrls);
-		Assert.Contains("http://links.test/help", Host.OpenedUrls);
+		Play.Click("Privacy");
+		Play.Click("Site");
+		Assert.Equal(new[] { "http://legal.example/go/7/privacy", "http://localhost/site" }, Host.OpenedUrls);
 
 		string got = null;
 		WithProxy("200 OK", string.Empty, "Cookie rules", () =>
@@ -122,94 +116,70 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void TermsTextFallsBackToEnglish()
+	public void TermsTextFallsBackToEnglishAndScrollsWithADrag()
 	{
-		World.Load(() =>
-		{
-			VLabel label = World.Widget<VLabel>("Terms", null, new Rect(0, 0, 100, 100));
-			label.textColors = new Color[3];
-			label.gameObject.AddComponent<TermsText>().m_baseName = "terms_";
-		});
-		Locale.init("de");
+		Program.Setup("de", null);
 		Host.Frame();
-		Assert.Equal("Terms and conditions.", GameObject.Find("Terms").GetComponent<VLabel>().text.Trim());
+		VLabel terms = GameObject.Find("TermsText").GetComponent<VLabel>();
+		Assert.Equal("Terms and conditions.", terms.text.Trim());
 		Assert.True(World.Logged("Warning", "File terms_de not found, falling back to english"));
+
+		Host.MouseDown(0, new Vector2(50, 300));
+		Host.Frame();
+		Host.MouseDown(0, new Vector2(50, 290));
+		Host.Frame();
+		Assert.Equal(90f, terms.screenLocation.y);
+		Host.MouseDown(0, new Vector2(50, 0));
+		Host.Frame();
+		Assert.Equal(-100f, terms.screenLocation.y);
 	}
 
 	[Fact]
 	public void WidgetsShowOnlyOnTheirPlatformsAndWithEnoughMemory()
 	{
-		VWidget android = null, listed = null, web = null, memory = null;
-		World.Reset();
+		string[] names = { "Cookies", "Site", "Parents", "HQ" };
+		Play.Menu();
+		Assert.All(names, n => Assert.True(GameObject.Find(n).GetComponent<VWidget>().active));
 		Host.Platform = RuntimePlatform.Android;
+		Host.IsWebPlayer = false;
 		Host.SystemMemorySize = 300;
-		Host.Register("Test", () =>
-		{
-			World.Camera();
-			GameObject sc = World.Object("SceneController");
-			sc.tag = "SceneController";
-			sc.AddComponent<SceneController>(); sc.AddComponent<SummaryCollector>(); sc.AddComponent<MusicController>();
-			android = World.Widget<VWidget>("Android", null, new Rect());
-			android.gameObject.AddComponent<AndroidVisible>().m_visibleOnAndroid = true;
-			listed = World.Widget<VWidget>("Listed", null, new Rect());
-			listed.gameObject.AddComponent<PlatformVisible>().m_platforms = new[] { RuntimePlatform.IPhonePlayer };
-			web = World.Widget<VWidget>("Web", null, new Rect());
-			web.gameObject.AddComponent<WebVisible>().m_visibleOnWeb = false;
-			memory = World.Widget<VWidget>("Memory", null, new Rect());
-			memory.gameObject.AddComponent<MemoryVisible>();
-		});
-		Host.LoadScene("Test");
+		Host.LoadScene("MainMenu");
 		Host.Frame();
-		Assert.Equal((true, false, true, false), (android.active, listed.active, web.active, memory.active));
+		Assert.All(names, n => Assert.False(GameObject.Find(n).GetComponent<VWidget>().active));
 	}
 
 	[Fact]
-	public void MovingWidgetsAndObjectsFollowTimeAndDrag()
+	public void MovingWidgetsAndObjectsFollowTime()
 	{
-		VWidget moving = null, scrolled = null, turning = null, stretched = null;
-		GameObject spinner = null, model = null, temporary = null;
-		World.Load(() =>
-		{
-			moving = World.Widget<VWidget>("Moving", null, new Rect(0, 0, 10, 10));
-			MoveWidget move = moving.gameObject.AddComponent<MoveWidget>();
-			move.m_finalPosition = new Vector2(100, 50); move.m_time = 1;
-			scrolled = World.Widget<VWidget>("Scrolled", null, new Rect(0, 200, 10, 10));
-			Scroll scroll = World.Add<Scroll>("Scroller");
-			scroll.m_widgetToMove = scrolled; scroll.m_maxScroll = 30; scroll.m_speed = 2;
-			turning = World.Widget<VTexture>("Turning", null, new Rect(0, 0, 10, 10));
-			turning.gameObject.AddComponent<RotateTexture>().speed = 90;
-			stretched = World.Widget<VTexture>("Stretched", null, new Rect(0, 0, 100, 192));
-			((VTexture)stretched).texture = World.Texture("stretch");
-			TextureStretch stretch = stretched.gameObject.AddComponent<TextureStretch>();
-			stretch.m_mode = TextureStretch.StrechMode.RelativeHeight; stretch.m_height = 0.5f;
-			spinner = World.Object("Spinner");
-			spinner.AddComponent<Rotate>().m_rotationSpeed = new Vector3(0, 90, 0);
-			model = World.Object("Turntable");
-			World.Object("Model", model);
-			model.AddComponent<RotateModel>().m_rotationSpeed = new Vector3(0, 90, 0);
-			temporary = World.Object("Temporary");
-			temporary.AddComponent<Lifetime>().m_lifetime = 0.5f;
-		});
-		Host.Step = 0.25f;
+		Play.Menu();
+		VWidget title = GameObject.Find("Title").GetComponent<VWidget>();
+		Host.Frames(14);
+		Assert.InRange(title.screenLocation.x, 0f, 32f);
+		Assert.InRange(title.alpha, 0.4f, 0.5f);
+		Host.Frames(20);
+		Assert.Equal(362f, title.screenLocation.x);
+		Assert.Equal(new Rect(0, 0, 1024, 768), World.Drawn("Background")[0].Rect);
+		Host.ScreenHeight = 384;
 		Host.Frames(2);
-		Assert.Equal(50f, moving.screenLocation.x);
-		Assert.Equal(45f, turning.rotation);
-		Assert.Equal(Quaternion.AngleAxis(45, Vector3.up), spinner.transform.rotation);
-		Assert.Equal(Quaternion.AngleAxis(45, Vector3.up), model.transform.rotation);
+		Assert.Equal(new Rect(0, 0, 512, 384), World.Drawn("Background")[0].Rect);
+
+		Host.LoadScene("Loading");
+		Host.Frames(3);
+		Assert.Equal(18f, GameObject.Find("Spinner").GetComponent<VTexture>().rotation, 3);
+		Host.LoadScene("CharacterSelector");
+		Host.Frames(3);
+		Assert.Equal(Quaternion.AngleAxis(3, Vector3.up), GameObject.Find("Kai").transform.rotation);
+		Assert.Equal(Quaternion.AngleAxis(4.5f, Vector3.forward), GameObject.Find("Emblem").transform.rotation);
+
+		Play.Gameplay(10);
+		Play.Leave();
+		Host.Hold(KeyCode.UpArrow);
+		Play.Until(() => GameObject.Find("Points(Clone)") != null);
+		Host.Release(KeyCode.UpArrow);
+		Host.Frames(27);
+		Assert.NotNull(GameObject.Find("Points(Clone)"));
 		Host.Frames(4);
-		Assert.Equal(new Vector2(100, 50), new Vector2(moving.screenLocation.x, moving.screenLocation.y));
-		Assert.False(temporary);
-
-		Host.MouseDown(0, new Vector2(50, 300));
-		Host.Frame();
-		Host.MoveMouse(new Vector2(50, 290));
-		Host.Frame();
-		Assert.Equal(180f, scrolled.screenLocation.y);
-		Host.MoveMouse(new Vector2(50, 200));
-		Host.Frame();
-		Assert.Equal(170f, scrolled.screenLocation.y);
-
-		Assert.Equal(new Rect(0, 0, 200, 384), World.Drawn("stretch")[0].Rect);
+		Assert.Null(GameObject.Find("Points(Clone)"));
 	}
 
 	[Fact]
@@ -234,18 +204,13 @@ public class SettingsTests
 	}
 
 	[Fact]
-	public void ImageEffectsSetTheirShaderValuesAndBlitWhenTheCameraRenders()
+	public void ImageEffectsSetTheirShaderValuesAndBlitWhenTheDigiverseCameraRenders()
 	{
-		Texture ramp = World.Texture("ramp");
-		World.Load(() =>
-		{
-			GameObject camera = Camera.main.gameObject;
-			camera.AddComponent<ColorCorrectionEffect>().textureRamp = ramp;
-			camera.AddComponent<EdgeDetectEffect>().threshold = 0.5f;
-		});
+		Play.Menu();
+		Host.LoadScene("GameplayDigiverso");
 		Host.Frame();
 		Assert.Equal(2, Host.Blits.Count);
-		Assert.Same(ramp, Host.Blits[0].GetTexture("_RampTex"));
-		Assert.Equal(0.25f, Host.Blits[1].GetFloat("_Treshold"));
+		Assert.Equal(0.04f, Host.Blits[0].GetFloat("_Treshold"), 5);
+		Assert.Equal("Ramp", Host.Blits[1].GetTexture("_RampTex").name);
 	}
 }

@@ -117,6 +117,13 @@ namespace UnityEngine
 
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 
+		/// <summary>Ends the player as the engine does: every live script gets OnApplicationQuit, then PlayerPrefs are saved.</summary>
+		public static void Quit()
+		{
+			foreach (MonoBehaviour b in Running()) Messages.Call(b, "OnApplicationQuit");
+			PlayerPrefs.Save();
+		}
+
 		static IEnumerable<MonoBehaviour> Running() => components.OfType<MonoBehaviour>()
 			.Where(b => !b.destroyed && b.enabled && b.awoken && b.gameObject.activeInHierarchy).ToArray();
 
