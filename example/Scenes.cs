@@ -429,7 +429,7 @@ public static class Scenes
 		Add<Obstacle>(bossAttack, o => { o.m_doesHarm = true; o.m_mode = PlayerController.GameMode.Horizontal; o.m_sideSpeed = -5; });
 		Add<Boss>(boss, b =>
 		{
-			b.m_hits = 2; b.m_runSpeed = 4; b.m_fleeSpeed = 8; b.m_minX = -50; b.m_maxX = 40; b.m_attackInterval = 3; b.m_attackSpawnDelay = 0.2f;
+			b.m_hits = 2; b.m_runSpeed = 4; b.m_fleeSpeed = 16; b.m_minX = -50; b.m_maxX = 10; b.m_attackInterval = 3; b.m_attackSpawnDelay = 0.2f;
 			b.m_attackPrefab = bossAttack; b.m_attackSpawnPoint = boss.transform.Find("AttackSpawn");
 			b.m_runSound = Sound("BossRun"); b.m_attackSound = Sound("BossAttack"); b.m_damageSound = Sound("BossHit");
 		});

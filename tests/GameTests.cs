@@ -300,8 +300,6 @@ public class GameTests
 		Assert.False(Play.Controller.m_toOutro);
 	}
 
-	static Boss ArenaBoss => Play.Level.m_gameplayBossBlocks[0].transform.Find("Boss").GetComponent<Boss>();
-
 	[Fact]
 	public void BeatingTheBossStopsTheHeroSavesTheWinAndShowsTheSummary()
 	{
@@ -310,18 +308,28 @@ public class GameTests
 		Assert.True(Play.Controller.m_bossCheat);
 		Assert.Equal("Deact. Boss", GameObject.Find("BossCheat").GetComponent<VButton>().text);
 		Host.LoadScene("Gameplay");
-		ArenaBoss.m_hits = 1;
-		ArenaBoss.m_attackInterval = 100;
 		Host.Frame();
 		Play.Click("Resume");
 		Play.Until(() => Play.Input.m_expectedInput == InputHandler.ExpectedInput.Skip);
 		Play.Leave();
-		Transform boss = GameObject.FindGameObjectWithTag("Boss").transform;
-		Play.Until(() => boss.position.x < 5);
-		Host.Press(KeyCode.RightArrow);
-		Play.Until(() => Play.State == State.Stopping);
+		Boss boss = GameObject.FindGameObjectWithTag("Boss").GetComponent<Boss>();
+		bool jumpedOver = false, returned = false;
+		float fled = float.MinValue, lastX = float.MaxValue;
+		for (int i = 0; i < 3000 && Play.State != State.Stopping; i++)
+		{
+			GameObject attack = GameObject.Find("BossAttack(Clone)");
+			float bossX = boss.transform.position.x;
+			if (Play.State == State.Running && attack != null && attack.transform.position.x > 0) { Host.Press(KeyCode.LeftControl); jumpedOver = true; }
+			else if (Play.State == State.Running && bossX < 4 && bossX < lastX) Host.Press(KeyCode.RightArrow);
+			lastX = bossX;
+			Host.Frame();
+			if (boss.m_hits == 1) fled = Mathf.Max(fled, boss.transform.position.x);
+			if (boss.m_hits == 1 && boss.transform.position.x < fled - 1) returned = true;
+		}
+		Assert.True(jumpedOver);
+		Assert.True(returned);
+		Assert.Equal(0, boss.m_hits);
 		Play.Until(() => Application.loadedLevelName == "Summary");
-
 		Assert.True(Play.Controller.m_bossDefeated);
 		Assert.True(Play.Controller.m_toOutro);
 		Assert.Equal(1, PlayerPrefs.GetInt("BossDefeatedOnce"));

@@ -69,15 +69,16 @@ public class WidgetTests
 		{
 			w = World.Widget<VTexture>("Anim", null, new Rect(0, 0, 10, 10));
 			w.animations = new[] { Slide(true) };
+			w.animations[0].positionKeys = new[] { 0f, 50f, 100f }.Select((x, i) => new VVector2Key { time = i / 2f, keyValue = new Vector2(x, 0) }).ToArray();
 		});
 		Host.Step = 0.25f;
 		Host.Frame();
 		w.Play("missing");
 		Assert.False(w.IsPlaying());
 		w.Play("default");
-		Host.Frames(12);
+		float[] xs = Enumerable.Range(0, 9).Select(i => { Host.Frame(); return w.screenLocation.x; }).ToArray();
 		Assert.True(w.IsPlaying());
-		Assert.InRange(w.screenLocation.x, 0f, 100f);
+		Assert.Equal(new[] { 0f, 25, 50, 50, 100, 25, 50, 50, 100 }, xs);
 	}
 
 	static VButton Button(string id)
@@ -215,10 +216,11 @@ public class WidgetTests
 		VFillingBar bar = null, inverted = null;
 		World.Load(() =>
 		{
-			bar = World.Widget<VFillingBar>("Bar", null, new Rect(0, 0, 120, 20));
+			bar = World.Widget<VFillingBar>("Bar", null, new Rect(100, 100, 120, 20));
 			bar.fill = World.Texture("fill");
 			bar.fillSize = new Vector2(120, 20);
 			bar.max = 200;
+			bar.currentValue = 50;
 			inverted = World.Widget<VFillingBar>("Inverted", null, new Rect(0, 100, 120, 20));
 			inverted.fill = World.Texture("fill2");
 			inverted.fillSize = new Vector2(120, 20);
@@ -226,16 +228,15 @@ public class WidgetTests
 			inverted.invertedFillingSide = true;
 		});
 		Host.Frame();
-		bar.currentValue = 50;
+		Assert.Equal(new Rect(100, 100, 30, 20), World.Drawn("fill")[0].Rect);
 		inverted.currentValue = 50;
 		Host.Frames(2);
-		Assert.Equal(new Rect(0, 0, 30, 20), World.Drawn("fill")[0].Rect);
 		Assert.Equal(new Rect(90, 100, 30, 20), World.Drawn("fill2")[0].Rect);
 
 		bar.currentValue = 500;
 		Host.Frames(2);
 		Assert.Equal(200f, bar.currentValue);
-		Assert.Equal(new Rect(0, 0, 120, 20), World.Drawn("fill")[0].Rect);
+		Assert.Equal(new Rect(100, 100, 120, 20), World.Drawn("fill")[0].Rect);
 	}
 
 	[Fact]
@@ -244,8 +245,9 @@ public class WidgetTests
 		VAnimatedTexture anim = null;
 		World.Load(() =>
 		{
-			World.Widget<VTexture>("Still", null, new Rect(5, 6, 7, 8)).texture = World.Texture("still");
-			anim = World.Widget<VAnimatedTexture>("Anim", null, new Rect(0, 0, 10, 10));
+			VTexture still = World.Widget<VTexture>("Still", null, new Rect(5, 6, 7, 8));
+			still.texture = World.Texture("still");
+			anim = World.Widget<VAnimatedTexture>("Anim", still, new Rect(1, 1, 10, 10));
 			anim.frames = new[] { World.Texture("f0"), World.Texture("f1"), World.Texture("f2") };
 			anim.texture = anim.frames[0];
 			anim.speed = 4;
@@ -253,7 +255,7 @@ public class WidgetTests
 		Host.Step = 0.125f;
 		Host.Frame();
 		Assert.Equal(new Rect(5, 6, 7, 8), World.Drawn("still")[0].Rect);
-		Assert.Single(World.Drawn("f0"));
+		Assert.Equal(new Rect(6, 7, 10, 10), World.Drawn("f0").Single().Rect);
 		Host.Frames(2);
 		Assert.Single(World.Drawn("f1"));
 		Host.Frames(6);

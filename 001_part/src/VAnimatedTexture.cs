@@ -21,6 +21,7 @@ public class VAnimatedTexture : VTexture
 	
 	private void Update ()
 	{
+		base.Update();
 		if (frames.Length == 0 || speed == 0)
 		{
 			return;

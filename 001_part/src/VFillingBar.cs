@@ -59,6 +59,7 @@ public class VFillingBar : VWidget {
 		if (_currentValue > max)
 			_currentValue = max;
 
+		base.Refresh ();
 		if (!invertedFillingSide) {	
 			fillLocation.width = fillSize.x;
 			fillLocation.height = fillSize.y;
@@ -82,7 +83,5 @@ public class VFillingBar : VWidget {
 			// shows: 120 wide at 30 gives -90.
 			fillX = fillLocation.width - aux;
 		}
-
-		base.Refresh ();
 	}
 }

@@ -317,8 +317,10 @@ public class VWidget : MonoBehaviour {
 		currentAnimationTime += Time.deltaTime;
 
 		if (currentAnimationTime > currentAnimation.length) {			
-			if (currentAnimation.loop)
+			if (currentAnimation.loop) {
 				currentAnimationTime -= currentAnimation.length;
+				currentPositionKey = currentScaleKey = currentRotationKey = currentAlphaKey = 0;
+			}
 			else {
 				Stop ();
 			}
