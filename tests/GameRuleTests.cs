@@ -80,8 +80,7 @@ public class GameRuleTests
 
 	static HashSet<PowerUp> Granted(int seed, int times)
 	{
-		Menu.Powerups(6);
-		Play.Gameplay(seed);
+		Play.Gameplay(seed, savedPowerups: 6);
 		Play.Leave();
 		Play.Input.m_cheats = true;
 		HashSet<PowerUp> seen = new HashSet<PowerUp>();
@@ -100,16 +99,54 @@ public class GameRuleTests
 	public void ClimbingLevelsGrantNothingAboveTheMegaJumpAndRunningLevelsNoMegaJump()
 	{
 		HashSet<PowerUp> climbing = Granted(10, 8);
+		Assert.Contains(PowerUp.MegaJump, climbing);
 		Assert.DoesNotContain(climbing, p => p > PowerUp.MegaJump);
 		HashSet<PowerUp> running = Granted(11, 8);
 		Assert.DoesNotContain(PowerUp.MegaJump, running);
 		Assert.True(running.Count > 1);
 	}
-}
 
-static class Menu
-{
-	/// <summary>Unlocks power-ups as a saved story would, before the level loads.</summary>
-	public static void Powerups(int count) { pending = count; }
-	internal static int pending;
+	/// <summary>The first touch at a screen point (pixels, y up) in that phase, for one frame.</summary>
+	static void Touch(TouchPhase phase, float x, float y = 300, int frames = 1)
+	{
+		Host.SetTouches(new Touch { phase = phase, position = new Vector2(x, y) });
+		Host.Frames(frames);
+		Host.SetTouches();
+	}
+
+	[Fact]
+	public void OnATouchscreenAHeldTouchClimbsATapJumpsAndTheTiltSteersAMegaJump()
+	{
+		Play.Gameplay(10, savedPowerups: 6);
+		Host.IsWebPlayer = false;
+		Play.Leave();
+		Touch(TouchPhase.Began, 100);
+		Touch(TouchPhase.Stationary, 100, frames: 10);
+		Assert.Equal(State.Climbing, Play.State);
+		Touch(TouchPhase.Ended, 100);
+		Assert.Equal(State.Idle, Play.State);
+		Touch(TouchPhase.Began, 900);
+		Touch(TouchPhase.Ended, 900);
+		Assert.Equal(State.Jumping, Play.State);
+		Play.Until(() => Play.State == State.Idle);
+
+		Play.Input.m_cheats = true;
+		for (int i = 0; i < 600 && Play.State != State.MegaJumping; i++)
+		{
+			if (i % 60 == 0) Host.Press(KeyCode.P);
+			Host.Frame();
+		}
+		Assert.Equal(4f, Play.Position.x);
+		Host.SetAcceleration(new Vector3(-0.6f, 0, 0));
+		Host.Frames(6);
+		// A sixth of the full tilt times the steer force of 10, from the second frame: the hero moves before its input is read.
+		Assert.Equal(4 - 5 * 10f / 6 / 30, Play.Position.x, 3);
+
+		Play.Gameplay(11);
+		Host.IsWebPlayer = false;
+		Play.Leave();
+		Touch(TouchPhase.Began, 500);
+		Touch(TouchPhase.Ended, 500);
+		Assert.Equal(State.HorizontalJumping, Play.State);
+	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -29,7 +30,7 @@ public class LocaleTests
 		Assert.Equal("Unknown", Locale.Instance.Translate("Unknown"));
 		Assert.Equal(string.Empty, Locale.Instance.Translate(string.Empty));
 		Assert.False(Locale.Instance.FallbackFontInUse());
-		Assert.NotEmpty(World.Drawn("German"));
+		Assert.Equal(Color.white, World.Drawn("German").Single().Color);
 	}
 
 	[Fact]

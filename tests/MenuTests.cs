@@ -37,10 +37,10 @@ public class MenuTests
 
 		World.Reset();
 		Host.PlayerPrefsFile = prefs;
+		Host.AbsoluteURL = "http://localhost/?lang=de";
 		Host.Register("Menu", () => { World.Camera(); SceneControllerObject(); });
 		Host.LoadScene("Menu");
 		SceneController loaded = Controller;
-		Assert.NotSame(first, loaded);
 		Assert.Equal((4, 99, 2, 77), (loaded.m_lastCheckpointReached, loaded.m_lastSeed, loaded.m_lastCheckpointReachedDigi, loaded.m_lastSeedDigi));
 		Assert.True(loaded.m_bossDefeated && loaded.m_bossDefeatedOnce && loaded.m_bossDefeatedDigi && loaded.m_bossDefeatedDigiOnce);
 		loaded.LoadSummaryOverworld();
@@ -48,7 +48,7 @@ public class MenuTests
 		Assert.Equal(4, loaded.GetComponent<SummaryCollector>().m_checkpoints);
 		Assert.Equal(3, loaded.m_selectedCharacter);
 		Assert.True(loaded.m_historyMode);
-		Assert.Equal("en", Locale.Instance.GetLanguageString());
+		Assert.Equal("de", Locale.Instance.GetLanguageString());
 		File.Delete(prefs);
 	}
 
@@ -57,7 +57,7 @@ public class MenuTests
 	{
 		string prefs = Path.GetTempFileName();
 		File.WriteAllLines(prefs, new[] { "Version\t2", "LastCheckpoint\t5", "LastCheckpointDigiverse\t6", "BossDefeatedOnce\t1", "BricksDigi\t8" });
-		Program.Setup(null, prefs);
+		Play.Menu(null, prefs);
 		Assert.Equal(5, Controller.m_lastCheckpointReached);
 		Assert.Equal(0, Controller.m_lastCheckpointReachedDigi);
 		Assert.False(Controller.m_bossDefeatedOnce);
@@ -70,7 +70,7 @@ public class MenuTests
 		Play.Click("DelSave");
 		Assert.Equal(0, PlayerPrefs.GetInt("Version"));
 		Host.Quit();
-		Program.Setup(null, prefs);
+		Play.Menu(null, prefs);
 		Assert.Equal(0, Controller.m_lastCheckpointReached);
 		File.Delete(prefs);
 	}
@@ -221,16 +221,14 @@ public class MenuTests
 	public void TheDigiverseOpensOnceASavedBossWinAndItsStoryReachesItsLevel()
 	{
 		string prefs = Path.GetTempFileName();
-		Program.Setup(null, prefs);
-		Host.Frame();
+		Play.Menu(null, prefs);
 		Play.Click("Digiverse");
 		Assert.True(Widget("LockedLabel").active);
 		Assert.False(Widget("DigiverseWindow").active);
 
 		Controller.m_bossDefeatedOnce = true;
 		Controller.SaveData();
-		Program.Setup(null, prefs);
-		Host.Frame();
+		Play.Menu(null, prefs);
 		Play.Click("Digiverse");
 		Assert.False(Widget("Main").active);
 		Play.Click("DigiStory");

@@ -6,9 +6,11 @@ using Xunit;
 /// <summary>Drives the example's scenes with keys, clicks and frames.</summary>
 static class Play
 {
-	public static void Menu()
+	/// <summary>The example's program started afresh, with the world and its language reset first.</summary>
+	public static void Menu(string lang = null, string prefs = null)
 	{
-		Program.Setup(null, null);
+		World.Reset();
+		Program.Setup(lang, prefs);
 		Host.Seed(7);
 		SoundPlayer.soundsOn = false;
 		Host.Frame();
@@ -36,14 +38,19 @@ static class Play
 		Host.Frame();
 	}
 
-	/// <summary>Gameplay in story mode from a saved seed, whose parity picks climbing (even) or running (odd).</summary>
-	public static void Gameplay(int seed, bool story = true)
+	/// <summary>Gameplay in story mode from a saved seed, whose parity picks climbing (even) or running (odd);
+	/// unlocked power-ups are saved as a story run saves them and loaded by the Story button.</summary>
+	public static void Gameplay(int seed, bool story = true, int savedPowerups = 0)
 	{
 		Menu();
+		if (savedPowerups > 0)
+		{
+			Controller.GetComponent<SummaryCollector>().m_powerups = savedPowerups;
+			Controller.SaveSummaryOverworld();
+			Click("Story");
+		}
 		Controller.m_historyMode = story;
 		Controller.m_lastSeed = seed;
-		Controller.GetComponent<SummaryCollector>().m_powerups = global::Menu.pending;
-		global::Menu.pending = 0;
 		Host.LoadScene("Gameplay");
 		Host.Frame();
 		Click("Resume");

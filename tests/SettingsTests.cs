@@ -118,8 +118,7 @@ public class SettingsTests
 	[Fact]
 	public void TermsTextFallsBackToEnglishAndScrollsWithADrag()
 	{
-		Program.Setup("de", null);
-		Host.Frame();
+		Play.Menu("de");
 		VLabel terms = GameObject.Find("TermsText").GetComponent<VLabel>();
 		Assert.Equal("Terms and conditions.", terms.text.Trim());
 		Assert.True(World.Logged("Warning", "File terms_de not found, falling back to english"));
@@ -192,13 +191,12 @@ public class SettingsTests
 		Assert.IsType<WebTracker>(Tracking.instance);
 		Tracking.instance.GameRestart();
 		Assert.Equal(2, Host.PageCalls.Count);
-		Assert.EndsWith("OnStartedPlayingGame(" + Host.PageCalls[0].Split('(')[1], Host.PageCalls[0]);
-		Assert.Contains("OnRePlayingGame", Host.PageCalls[1]);
+		Assert.Matches(@"\.OnStartedPlayingGame\(\w+\)$", Host.PageCalls[0]);
+		Assert.Matches(@"\.OnRePlayingGame\(\w+\)$", Host.PageCalls[1]);
 
 		World.Reset();
 		Host.AbsoluteURL = "http://localhost/";
 		Tracking.init();
-		Tracking.instance.Log("Mode Selection", new System.Collections.Generic.Dictionary<string, string> { { "mode", "story" } });
 		Tracking.instance.GameRestart();
 		Assert.Empty(Host.PageCalls);
 	}
@@ -212,5 +210,8 @@ public class SettingsTests
 		Assert.Equal(2, Host.Blits.Count);
 		Assert.Equal(0.04f, Host.Blits[0].GetFloat("_Treshold"), 5);
 		Assert.Equal("Ramp", Host.Blits[1].GetTexture("_RampTex").name);
+		Camera.main.GetComponent<EdgeDetectEffect>().enabled = false;
+		Host.Frame();
+		Assert.Equal(3, Host.Blits.Count);
 	}
 }

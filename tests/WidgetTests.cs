@@ -145,7 +145,7 @@ public class WidgetTests
 		Host.MoveMouse(new Vector2(5, 5));
 		Host.Frames(3);
 		Assert.Equal(new Color(1, 1, 1), World.Drawn("Select")[0].Color);
-		Assert.Equal(new[] { "enter", "exit" }, r.got.Distinct());
+		Assert.Equal(new[] { "enter", "exit" }, r.got);
 	}
 
 	[Fact]
@@ -300,14 +300,14 @@ public class WidgetTests
 		GameObject root = World.Object("root");
 		root.tag = "HUD";
 		GameObject mid = World.Object("mid", root);
-		mid.AddComponent<Receiver>();
+		mid.AddComponent<Rotate>();
 		GameObject leaf = World.Object("leaf", mid);
 
 		Assert.Same(root, TreeWalker.FindParentWithTag(leaf, "HUD"));
 		Assert.Null(TreeWalker.FindParentWithTag(root, "HUD"));
 		Assert.Same(root, TreeWalker.FirstTaggedParent(leaf));
 		Assert.Equal("Untagged", TreeWalker.FirstParentTag(World.Object("alone")));
-		Assert.Same(mid, TreeWalker.FindParentWithComponent<Receiver>(leaf));
+		Assert.Same(mid, TreeWalker.FindParentWithComponent<Rotate>(leaf));
 		Assert.Null(TreeWalker.FindParentWithComponent<Camera>(leaf));
 	}
 

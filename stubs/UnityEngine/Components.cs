@@ -43,7 +43,6 @@ namespace UnityEngine
 	public class AnimationClip : Object
 	{
 		public float length;
-		public WrapMode wrapMode;
 	}
 
 	public class AnimationState
@@ -74,7 +73,7 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			states.RemoveAll(s => s.name == newName);
-			states.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode });
+			states.Add(new AnimationState { name = newName, clip = clip });
 			if (this.clip == null) this.clip = clip;
 		}
 
@@ -222,14 +221,13 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-		public Shader shader;
 		public Color color = Color.white;
 		public Texture mainTexture;
 
-		public Material(Shader shader) { this.shader = shader; name = shader?.name ?? string.Empty; }
+		public Material(Shader shader) { name = shader?.name ?? string.Empty; }
 		public Material(Material source)
 		{
-			shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name;
+			color = source.color; mainTexture = source.mainTexture; name = source.name;
 			foreach (var p in source.properties) properties[p.Key] = p.Value;
 		}
 
@@ -241,17 +239,16 @@ namespace UnityEngine
 
 	public class Texture : Object
 	{
-		public int width, height;
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public class RenderTexture : Texture
 	{
-		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+		public RenderTexture(int width, int height, int depth) { }
 	}
 
 	public static class Graphics

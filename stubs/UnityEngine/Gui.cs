@@ -82,11 +82,12 @@ namespace UnityEngine
 			Host.Draws.Add(new Draw { Kind = kind, Rect = shown, Text = text, Texture = texture?.name, Font = font?.name, Color = color });
 		}
 
-		public static void Label(Rect position, string text) => Label(position, text, GUIStyle.none);
+		/// <summary>Without a style, the default label style: white text.</summary>
+		public static void Label(Rect position, string text) => Label(position, text, new GUIStyle { normal = { textColor = Color.white } });
 		public static void Label(Rect position, string text, GUIStyle style)
 		{
-			Color tint = color;
-			color = new Color(style.normal.textColor.r, style.normal.textColor.g, style.normal.textColor.b, style.normal.textColor.a * tint.a);
+			Color tint = color, ink = style.normal.textColor;
+			color = new Color(ink.r * tint.r, ink.g * tint.g, ink.b * tint.b, ink.a * tint.a);
 			Record("Label", position, text, null, style.font);
 			color = tint;
 		}

@@ -24,7 +24,6 @@ namespace UnityEngine
 	{
 		public string Level;
 		public string Message;
-		public override string ToString() => Level + ": " + Message;
 	}
 
 	public static class Host
@@ -93,10 +92,12 @@ namespace UnityEngine
 			Draws.Clear();
 			foreach (MonoBehaviour b in Running()) StartOne(b);
 			if (Time.deltaTime > 0) Physics();
-			foreach (MonoBehaviour b in Running()) { StartOne(b); Messages.Call(b, "Update"); }
-			foreach (MonoBehaviour b in Running())
+			foreach (MonoBehaviour b in Running()) if (Runs(b)) { StartOne(b); Messages.Call(b, "Update"); }
+			// Coroutines go on while their behaviour is disabled, and end with its object's deactivation.
+			foreach (MonoBehaviour b in components.OfType<MonoBehaviour>().Where(b => b.awoken && b.coroutines.Count > 0).ToArray())
 				foreach (Coroutine c in b.coroutines.ToArray())
 				{
+					if (b.destroyed || !b.gameObject.activeInHierarchy) { b.coroutines.Clear(); break; }
 					if (!c.done && c.Ready()) c.Step();
 					if (c.done) b.coroutines.Remove(c);
 				}
@@ -106,9 +107,9 @@ namespace UnityEngine
 					if (c is Animation a && a.enabled) a.Advance(Time.deltaTime);
 					if (c is AudioSource s && !AudioListener.pause) s.Advance(Time.deltaTime);
 				}
-			foreach (MonoBehaviour b in Running()) Messages.Call(b, "LateUpdate");
+			foreach (MonoBehaviour b in Running()) if (Runs(b)) Messages.Call(b, "LateUpdate");
 			foreach (Camera cam in components.OfType<Camera>().Where(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy).ToArray())
-				Messages.Send(cam.gameObject, "OnRenderImage", screenTexture, screenTexture);
+				foreach (MonoBehaviour b in cam.gameObject.components.OfType<MonoBehaviour>().ToArray()) if (Runs(b)) Messages.Call(b, "OnRenderImage", screenTexture, screenTexture);
 			if (Input.clickPoint.HasValue) GuiPass(EventType.MouseUp);
 			GuiPass(EventType.Repaint);
 			Input.clickPoint = null;
@@ -124,8 +125,9 @@ namespace UnityEngine
 			PlayerPrefs.Save();
 		}
 
-		static IEnumerable<MonoBehaviour> Running() => components.OfType<MonoBehaviour>()
-			.Where(b => !b.destroyed && b.enabled && b.awoken && b.gameObject.activeInHierarchy).ToArray();
+		/// <summary>The behaviours that run now; checked again before each call, as a script may disable another.</summary>
+		static IEnumerable<MonoBehaviour> Running() => components.OfType<MonoBehaviour>().Where(Runs).ToArray();
+		static bool Runs(MonoBehaviour b) => !b.destroyed && b.enabled && b.awoken && b.gameObject.activeInHierarchy;
 
 		static void StartOne(MonoBehaviour b)
 		{
@@ -139,7 +141,7 @@ namespace UnityEngine
 			Event.current = new Event { type = type, mousePosition = Input.GuiMouse };
 			foreach (MonoBehaviour b in Running())
 			{
-				if (Messages.Find(b.GetType(), "OnGUI").Length == 0) continue;
+				if (!Runs(b) || Messages.Find(b.GetType(), "OnGUI").Length == 0) continue;
 				StartOne(b);
 				GUI.Reset();
 				Messages.Call(b, "OnGUI");

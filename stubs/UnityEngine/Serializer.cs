@@ -6,20 +6,17 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class SerializeField : Attribute { }
-
 	internal static class Serializer
 	{
 		const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 		static readonly Assembly engine = typeof(Object).Assembly;
 
-		/// <summary>Public or [SerializeField] fields of the script's own types, not [NonSerialized].</summary>
+		/// <summary>Public fields of the script's own types, not [NonSerialized].</summary>
 		static IEnumerable<FieldInfo> SerializedFields(Type type)
 		{
 			for (Type t = type; t != null && t.Assembly != engine && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(Fields))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsInitOnly && !f.IsNotSerialized)
+					if (f.IsPublic && !f.IsInitOnly && !f.IsNotSerialized)
 						yield return f;
 		}
 
