@@ -147,13 +147,15 @@ public static class Scenes
 		Window main = Window("Main", menu.gameObject, true);
 		Window digiverse = Window("DigiverseWindow", menu.gameObject), options = Window("Options", menu.gameObject);
 		Window help = Window("HelpWindow", menu.gameObject), terms = Window("Terms", menu.gameObject);
-		foreach ((string name, bool story, float y) in new[] { ("Story", true, 160f), ("Infinite", false, 280f) })
+		foreach ((string name, Window window, bool story, bool digi, float y) in new[] { ("Story", main, true, false, 160f), ("Infinite", main, false, false, 280f),
+			("DigiStory", digiverse, true, true, 200f), ("DigiInfinite", digiverse, false, true, 260f) })
 		{
-			VButton b = Button(name, main.gameObject, 412, y);
-			Add<ModeSelect>(b.gameObject, m => m.m_historyMode = story);
+			VButton b = Button(name, window.gameObject, 412, y, name.Replace("Digi", string.Empty));
+			Add<ModeSelect>(b.gameObject, m => { m.m_historyMode = story; m.m_digiverse = digi; });
 			Add<SceneChangerButton>(b.gameObject, s => { s.m_newScene = "CharacterSelector"; s.m_dealy = 0.1f; });
 		}
 		Add<SkipSelectionIntro>(GameObject.Find("Story"), s => s.m_sceneOnLoad = "Gameplay");
+		Add<SkipSelectionIntro>(GameObject.Find("DigiStory"), s => { s.digiverse = true; s.m_sceneOnLoad = "GameplayDigiverso"; });
 		VButton locked = Button("Locked", main.gameObject, 620, 220, "Locked");
 		VLabel lockedLabel = Label("LockedLabel", main.gameObject, 680, 230, "Beat the boss first");
 		lockedLabel.active = false;
@@ -176,13 +178,6 @@ public static class Scenes
 		Add<PressWhileButton>(parents.gameObject, p => { p.m_seconds = 1; p.m_action = PressWhileButton.Action.OpenWindow; p.m_closeWindow = main; p.m_openWindow = terms; });
 		Add<AndroidVisible>(parents.gameObject, a => a.m_visibleOnAndroid = false);
 
-		foreach ((string name, string text, bool story, float y) in new[] { ("DigiStory", "Story", true, 200f), ("DigiInfinite", "Infinite", false, 260f) })
-		{
-			VButton b = Button(name, digiverse.gameObject, 412, y, text);
-			Add<ModeSelect>(b.gameObject, m => { m.m_historyMode = story; m.m_digiverse = true; });
-			Add<SceneChangerButton>(b.gameObject, s => { s.m_newScene = "CharacterSelector"; s.m_dealy = 0.1f; });
-		}
-		Add<SkipSelectionIntro>(GameObject.Find("DigiStory"), s => { s.digiverse = true; s.m_sceneOnLoad = "GameplayDigiverso"; });
 		Open(Button("DigiBack", digiverse.gameObject, 412, 320, "Back"), main, digiverse);
 
 		VButton sound = Button("Sound", options.gameObject, 412, 200);
