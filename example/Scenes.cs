@@ -16,9 +16,13 @@ public static class Scenes
 		Host.Register("CharacterSelector", CharacterSelector);
 		Host.Register("Intro", () => Dialog("Intro", "1$Intro1$Zane/-2$Intro2$Sensei", "Gameplay"));
 		Host.Register("IntroDigiverse", () => Dialog("IntroDigiverse", "1$Digi1$Zane/-2$Digi2$Sensei", "GameplayDigiverso"));
-		Host.Register("DummyIntro", () => Dialog("DummyIntro", string.Empty, "Gameplay"));
+		Host.Register("DummyIntro", DummyIntro);
 		Host.Register("Gameplay", Gameplay);
 		Host.Register("GameplayDigiverso", Gameplay);
+		// Low quality loads the Low copies, which here are the same scenes.
+		Host.Register("CharacterSelectorLow", CharacterSelector);
+		Host.Register("GameplayLow", Gameplay);
+		Host.Register("GameplayDigiversoLow", Gameplay);
 		Host.Register("Summary", Summary);
 		Host.Register("Outro", () => Dialog("Outro", "1$Outro1$Zane", "MainMenu"));
 		Host.Register("OutroDigiverse", () => Dialog("OutroDigiverse", "1$Outro2$Zane", "MainMenu"));
@@ -283,6 +287,16 @@ public static class Scenes
 		DialogWidgets(Add<DialogController>(go));
 		Add<IntroOutroController>(go, c => { c.m_dialog = dialog; c.m_nextScene = next; c.m_ninjas = Faces("Face"); c.m_reeplaceNinjas = true; });
 		Add<DialogProtagonistChanger>(go, c => c.m_ninjas = Faces("Face"));
+	}
+
+	/// <summary>The infinite mode's intro: a wait that goes on by itself, or at once on a key.</summary>
+	static void DummyIntro()
+	{
+		Camera();
+		VWidget root = Root("DummyIntro");
+		Label("GetReady", root.gameObject, 412, 360, "Get ready");
+		Add<SceneChangerTimer>(root.gameObject, t => { t.m_newScene = "Gameplay"; t.m_time = 2; });
+		Add<SceneChangerButton>(root.gameObject, b => { b.m_newScene = "Gameplay"; b.m_clickAnywhere = true; });
 	}
 
 	static void Summary()

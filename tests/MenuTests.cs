@@ -113,40 +113,39 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void LowQualityLoadsTheLowScenesAndTimersAndButtonsWaitTheirDelay()
+	public void LowQualityLoadsTheLowScenesAndTheInfiniteIntroWaitsItsTimeOrAKey()
 	{
-		World.Reset();
+		// The game started afresh on a device with little memory.
+		Play.Menu();
+		UnityEngine.Object.Destroy(Controller.gameObject);
+		Host.Frame();
 		Host.SystemMemorySize = 256;
-		Host.QualityNames = new[] { "PC-LOW", "PC-MED" };
-		Host.Register("Menu", () => SceneControllerObject());
-		Host.LoadScene("Menu");
+		Host.LoadScene("MainMenu");
+		Host.Frame();
 		Assert.False(Controller.m_hq);
 		Assert.Equal(0, QualitySettings.GetQualityLevel());
-		Controller.LoadScene("CharacterSelector");
-		Host.Frames(2);
-		Assert.Equal("CharacterSelectorLow", Application.loadedLevelName);
-
-		Host.Register("Timed", () => World.Add<SceneChangerTimer>("Timer").m_newScene = "Intro");
-		Host.LoadScene("Timed");
-		GameObject.Find("Timer").GetComponent<SceneChangerTimer>().m_time = 1;
+		Play.Click("Infinite");
+		Host.Frame();
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+		Play.Until(() => Application.loadedLevelName == "CharacterSelectorLow");
 		Host.Frames(20);
-		Assert.Equal("Timed", Application.loadedLevelName);
-		Host.Frames(15);
-		Assert.Equal("Intro", Application.loadedLevelName);
+		Play.Click("Select");
+		Play.Until(() => Application.loadedLevelName == "DummyIntro");
+		float start = Time.time;
+		Play.Until(() => Application.loadedLevelName != "DummyIntro");
+		Assert.InRange(Time.time - start, 2f, 2.1f);
+		Play.Until(() => Application.loadedLevelName == "GameplayLow");
+		Play.Click("Resume");
+		Assert.NotEmpty(World.Drawn("Pause"));
+		Play.Until(() => Play.Input.m_expectedInput == InputHandler.ExpectedInput.Skip);
 
-		Host.Register("Any", () =>
-		{
-			SceneChangerButton any = World.Add<SceneChangerButton>("Any");
-			any.m_newScene = "Summary"; any.m_clickAnywhere = true; any.m_dealy = 0.5f;
-		});
-		Host.LoadScene("Any");
-		Host.Frames(20);
-		Assert.Equal("Any", Application.loadedLevelName);
+		Play.Menu();
+		Controller.LoadScene("DummyIntro");
+		Play.Until(() => Application.loadedLevelName == "DummyIntro");
+		Host.Frame();
+		Assert.NotEmpty(World.Drawn("Get ready"));
 		Host.Press(KeyCode.Space);
-		Host.Frames(12);
-		Assert.Equal("Any", Application.loadedLevelName);
-		Host.Frames(8);
-		Assert.Equal("Summary", Application.loadedLevelName);
+		Play.Until(() => Application.loadedLevelName == "Gameplay", 5);
 	}
 
 	[Fact]
