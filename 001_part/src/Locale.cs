@@ -101,7 +101,7 @@ public class Locale {
 	}
 
 	/// <summary>
-	/// Takes everything after the last "=" in the page URL, e.g. "?lang=de" gives "de". A code
+	/// Takes the value of the page URL's lang parameter, e.g. "?lang=de&x=1" gives "de". A code
 	/// missing from codes gives English.
 	/// </summary>
 	private static string detectLanguage() {
@@ -113,7 +113,7 @@ public class Locale {
 			return DEFAULT_LANGUAGE;
 		}
 			
-		string lang = urlLang.Substring(urlLang.LastIndexOf("=") + 1);
+		string lang = urlLang.Substring(urlLang.IndexOf("lang=") + 5).Split('&')[0];
 
 		if (codes.ContainsValue(lang))
 		{

@@ -194,7 +194,7 @@ public class VWidget : MonoBehaviour {
 			GUIUtility.ScaleAroundPivot (scale, GUI.matrix.MultiplyPoint(rotationReferencePoint));
 
 		Color baseColor = GUI.color;
-		if (alpha != baseColor.a) {
+		if (alpha != 1.0f) {
 			// The widget alpha is multiplied by the inherited one, so a faded parent fades all its
 			// children. The tint is reset to white.
 			GUI.color = new Color (1.0f, 1.0f, 1.0f, alpha * baseColor.a);
@@ -221,7 +221,7 @@ public class VWidget : MonoBehaviour {
 			drawList[i].DrawGUI ();
 		}
 			
-		if(alpha != baseColor.a) {
+		if(alpha != 1.0f) {
 			GUI.color = baseColor;
 		}
 
