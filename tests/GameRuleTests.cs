@@ -59,6 +59,14 @@ public class GameRuleTests
 		Host.Frames(3);
 		Assert.Equal(State.Sliding, Play.State);
 		Assert.True(Play.Position.y < y);
+
+		Play.Gameplay(10);
+		Play.Leave();
+		GameObject.Find("OilyObstacle(Clone)").GetComponent<Obstacle>().m_doesHarm = true;
+		ClimbFrom(4, 29);
+		Play.Until(() => Play.State == State.Dying || Play.State == State.Sliding);
+		Host.Frames(3);
+		Assert.Equal(State.Dying, Play.State);
 	}
 
 	[Fact]
@@ -76,6 +84,36 @@ public class GameRuleTests
 		PointCounter points = Play.Hero.GetComponent<PointCounter>();
 		Assert.Equal(1, points.m_combos);
 		Assert.Equal(0, Play.Hero.m_killCount);
+	}
+
+	static Transform[] Stretch => GameObject.FindGameObjectWithTag("BlockRoot").transform.Cast<Transform>().Where(t => !t.GetComponent<GameplayBlock>().m_isCheckpoint).ToArray();
+
+	[Fact]
+	public void CheckpointGapsGrowByTheirStepUpToTheCapAndLateTiersKeepTheStretchsKind()
+	{
+		Play.Gameplay(10, story: false);
+		Transform root = GameObject.FindGameObjectWithTag("BlockRoot").transform;
+		int lateClimbs = 0;
+		for (int checkpoint = 1; checkpoint <= 30; checkpoint++)
+		{
+			GameplayBlock reached = root.GetChild(root.childCount - 1).GetComponent<GameplayBlock>();
+			reached.GenerateNextLevel();
+			Host.Frames(8);
+			Assert.Same(reached.transform, root.GetChild(0));
+			Assert.Equal(System.Math.Min(2 + checkpoint, 4), Stretch.Length);
+			Assert.All(Stretch, t => Assert.Equal(reached.m_mode == PlayerController.GameMode.Vertical ? "ClimbBlock(Clone)" : "RunBlock(Clone)", t.name));
+			if (checkpoint >= 14 && reached.m_mode == PlayerController.GameMode.Vertical) lateClimbs++;
+		}
+		Assert.True(lateClimbs > 0);
+
+		// A saved game resumes with the gap it had at its checkpoint, with any step and no tiers set.
+		Play.Menu();
+		Play.TuneLevel(l => { l.m_stepCheckpointGap = 2; l.m_checkpointsPerDifficulty = 0; });
+		Play.Controller.m_lastCheckpointReached = 1;
+		Play.Controller.m_lastSeed = 10;
+		Host.LoadScene("Gameplay");
+		Host.Frames(8);
+		Assert.Equal(4, Stretch.Length);
 	}
 
 	static HashSet<PowerUp> Granted(int seed, int times)
@@ -139,8 +177,9 @@ public class GameRuleTests
 		Assert.Equal(4f, Play.Position.x);
 		Host.SetAcceleration(new Vector3(-0.6f, 0, 0));
 		Host.Frames(6);
-		// A sixth of the full tilt times the steer force of 10, from the second frame: the hero moves before its input is read.
-		Assert.Equal(4 - 5 * 10f / 6 / 30, Play.Position.x, 3);
+		// The steer moves a sixth of the way to the full tilt each frame, times the steer force of 10, from the second
+		// frame: the hero moves before its input is read.
+		Assert.Equal(4 - 10f / 30 * Enumerable.Range(1, 5).Sum(k => 1 - Mathf.Pow(5f / 6, k)), Play.Position.x, 3);
 
 		Play.Gameplay(11);
 		Host.IsWebPlayer = false;

@@ -90,6 +90,13 @@ public class GameTests
 		Assert.Null(block.Find("Brick"));
 		Assert.Equal(2, block.Cast<Transform>().Where(t => t.GetComponent<GraphicBlock>() != null).Sum(t => t.GetComponent<GraphicBlock>().m_size));
 		Assert.False(Play.Level.IsGeneratingLevel());
+		Transform rail = GameObject.FindGameObjectWithTag("CameraRail").transform;
+		rail.position += Vector3.up * 200;
+		Host.Frame();
+		Assert.False(block.Find("Brick(Clone)").gameObject.activeSelf);
+		rail.position -= Vector3.up * 200;
+		Host.Frame();
+		Assert.True(block.Find("Brick(Clone)").gameObject.activeSelf);
 
 		Play.Level.Regenerate();
 		Host.Frames(10);
@@ -188,9 +195,13 @@ public class GameTests
 	public void RunAttackBreaksObstaclesForPointsAndGrabbersHoldTheHero()
 	{
 		Play.Gameplay(11);
+		Play.Controller.Mute(true);
 		Play.Leave();
 		Play.Until(() => BlockRoot.position.x < -35);
 		int before = int.Parse(Score);
+		Play.Hero.GetComponent<PointCounter>().RefreshPostion();
+		Host.Frames(2);
+		Assert.InRange(int.Parse(Score), before, before + 1);
 		Host.Press(KeyCode.RightArrow);
 		Host.Frame();
 		Assert.Equal(State.RunAttacking, Play.State);
@@ -199,6 +210,7 @@ public class GameTests
 
 		Play.Until(() => Play.State == State.Grabbed);
 		Assert.Equal(InputHandler.ExpectedInput.GrabJump, Play.Input.m_expectedInput);
+		Assert.True(GameObject.Find("Grabber(Clone)").GetComponent<AudioSource>().mute);
 		Host.Frames(60);
 		Assert.Equal(State.Grabbed, Play.State);
 		Host.Press(KeyCode.UpArrow);
@@ -211,6 +223,12 @@ public class GameTests
 	{
 		Play.Gameplay(10);
 		Play.Leave();
+		Obstacle thrower = BlockRoot.GetChild(1).Find("OilyObstacle(Clone)").GetComponent<Obstacle>();
+		thrower.m_throwingObject = new GameObject("Missile");
+		thrower.m_throwingPosition = thrower.transform;
+		thrower.m_throwingTime = 0.2f;
+		Host.Frames(8);
+		Assert.NotNull(GameObject.Find("Missile(Clone)"));
 		Host.Hold(KeyCode.UpArrow);
 		Play.Until(() => Play.State == State.Dying);
 		Assert.InRange(Play.Position.y, 47f, 50f);
@@ -408,11 +426,11 @@ public class GameTests
 	{
 		Play.Menu();
 		SummaryCollector run = Play.Controller.GetComponent<SummaryCollector>();
-		run.m_bricksCollected = 12; run.m_checkpoints = 3; run.m_destructionPoints = 40; run.m_distanceTravelled = 250; run.m_totalPoints = 290;
+		run.m_bricksCollected = 12; run.m_checkpoints = 3; run.m_combosMade = 2; run.m_destructionPoints = 40; run.m_distanceTravelled = 250; run.m_totalPoints = 290;
 		Play.Controller.m_selectedCharacter = 1;
 		Host.LoadScene("Summary");
 		Host.Frame();
-		string[] shown = { "Kai", "12", "3", "40", "250", "290" };
+		string[] shown = { "Kai", "12", "2", "40", "250", "290" };
 		Assert.All(shown, text => Assert.NotEmpty(World.Drawn(text)));
 		Assert.Equal("SummaryKai", GameObject.Find("Face").GetComponent<VTexture>().texture.name);
 

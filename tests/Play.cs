@@ -57,6 +57,13 @@ static class Play
 		Until(() => Input.m_expectedInput == InputHandler.ExpectedInput.Skip);
 	}
 
+	/// <summary>The example's Gameplay scene with the level controller's tuning changed before Awake, as in the inspector.</summary>
+	public static void TuneLevel(Action<LevelAssembler> tune)
+	{
+		MethodInfo build = typeof(Scenes).GetMethod("Gameplay", BindingFlags.NonPublic | BindingFlags.Static);
+		Host.Register("Gameplay", () => { build.Invoke(null, null); tune(Level); });
+	}
+
 	/// <summary>Any key leaves the checkpoint; the hero then waits for input of the level's kind.</summary>
 	public static void Leave()
 	{

@@ -113,6 +113,11 @@ public class SettingsTests
 			for (int i = 0; i < 100 && got == null; i++) { Thread.Sleep(10); Host.Frame(); }
 		});
 		Assert.Equal("Cookie rules", got);
+
+		bool terms = false;
+		Play.Controller.StartCoroutine(Play.Controller.GetLegalText(SceneController.LegalTextType.Terms, text => terms = true));
+		Host.Frames(2);
+		Assert.True(terms);
 	}
 
 	[Fact]
@@ -167,7 +172,7 @@ public class SettingsTests
 		Assert.Equal(18f, GameObject.Find("Spinner").GetComponent<VTexture>().rotation, 3);
 		Host.LoadScene("CharacterSelector");
 		Host.Frames(3);
-		Assert.Equal(Quaternion.AngleAxis(3, Vector3.up), GameObject.Find("Kai").transform.rotation);
+		Assert.Equal(Quaternion.AngleAxis(3, Vector3.up), GameObject.Find("Kai").transform.Find("Model").rotation);
 		Assert.Equal(Quaternion.AngleAxis(4.5f, Vector3.forward), GameObject.Find("Emblem").transform.rotation);
 
 		Play.Gameplay(10);

@@ -190,7 +190,7 @@ public class AnimationController : MonoBehaviour
 		this.m_animation = this.transform.Find ("Model").animation;
 		if (this.m_animation == null)
 		{
-			GameObject go = this.transform.Find ("Model/nindroid").gameObject;
+			Transform go = this.transform.Find ("Model/nindroid");
 			if (go != null)
 			{
 				this.m_animation = go.animation;

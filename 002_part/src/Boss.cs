@@ -189,7 +189,7 @@ public class Boss : MonoBehaviour
 			m_runSpeed *= OFFSCREEN_SECURE;
 			transform.position = transform.position + Vector3.right * m_runSpeed * Time.deltaTime;
 			if (m_animation[DIE_ANIM].time >= m_animation[DIE_ANIM].length)
-				m_changeState = State.Dying;
+				enabled = false;
 			break;
 		}
 	}

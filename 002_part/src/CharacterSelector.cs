@@ -71,7 +71,8 @@ public class CharacterSelector : MonoBehaviour
 		transform.Find("LeftAttackPlane").renderer.material.mainTexture = m_slashMaterials[m_selectedCharacter];
 		transform.Find("RightAttackPlane").renderer.material.mainTexture = m_slashMaterials[m_selectedCharacter];
 		transform.Find("Spinjitsu/Model").renderer.material.mainTexture = m_spinjitsuMaterials[m_selectedCharacter];
-		transform.Find("Spinjitsu/Particles" + m_selectedCharacter).gameObject.SetActive(true);
+		for (int i = 0; i < m_characters.Length; i++)
+			transform.Find("Spinjitsu/Particles" + i).gameObject.SetActive(i == m_selectedCharacter);
 		
 	}
 	

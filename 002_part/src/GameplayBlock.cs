@@ -140,6 +140,7 @@ public class GameplayBlock : MonoBehaviour {
 				foreach(Transform tr in transform){
 					tr.gameObject.SetActive(false);
 				}
+				m_activated = false;
 			}
 		}
 		

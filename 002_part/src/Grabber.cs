@@ -70,9 +70,8 @@ public class Grabber : MonoBehaviour
 				return;
 		}
 
-        // Unmutes on every update that reaches this line, so the scene's sound setting no longer
-        // applies.
-        m_sound.mute = false;
+        // Follows the scene's sound setting on every update that reaches this line.
+        m_sound.mute = !GameObject.FindGameObjectWithTag("SceneController").GetComponent<SceneController>().m_sound;
 
 		if (IsVisible() && !m_activated)
 		{

@@ -76,8 +76,9 @@ public class InputHandler : MonoBehaviour
                 }
             }
         }
-        // Tilt steering is rebuilt from zero every frame and is not carried over.
-        m_steer = Vector2.zero;
+        // Tilt steering is carried over, as a low-pass filter, only while steering.
+        if (m_expectedInput != ExpectedInput.Steer)
+            m_steer = Vector2.zero;
         Vector2 currentTouch = Vector2.zero;
         bool move = false;
         bool begin = false;
@@ -118,8 +119,8 @@ public class InputHandler : MonoBehaviour
                     m_touchBeginTime = Time.time;
                 }
             }
-            // Because m_steer was just zeroed, this gives one sixth of the clamped tilt. For
-            // example, acceleration.x 0.3 with maxSteerAngle 0.6 clamps to 0.5, which gives a
+            // Each frame moves the steer a sixth of the way to the clamped tilt. For example,
+            // acceleration.x 0.3 with maxSteerAngle 0.6 clamps to 0.5, which gives a first
             // steer of about 0.083.
             m_steer.x = Mathf.Lerp(m_steer.x, Mathf.Clamp(Input.acceleration.x / maxSteerAngle, -1.0f, 1.0f), m_lowPassFilterFactor);
 

@@ -29,8 +29,8 @@ public class LevelAssembler : MonoBehaviour {
         {
             // Linear congruential step: for seed 10 and mod 564657, a = 564647 and b = (564647 +
             // 56465) % 564657 = 56455, so the first Get returns (564647*10 + 56455) % 564657. The
-            // product fits in an int only while a*seed stays below about 2.1 billion.
-            m_seed = ((m_a * m_seed) + m_b) % m_mod;
+            // product is taken in 64 bits, so it does not overflow.
+            m_seed = (int)((((long)m_a * m_seed) + m_b) % m_mod);
             return m_seed;
         }
     }
@@ -189,9 +189,9 @@ public class LevelAssembler : MonoBehaviour {
 	        // generated checkpoint numbered m_lastReachedCheckpoint.
 	        m_lastGeneratedCheckpoint = m_lastReachedCheckpoint - 1;
             // A resumed game rebuilds the gap that was current at the saved checkpoint: the gap
-            // grows by one for every m_stepCheckpointGap checkpoints reached, and is capped at
+            // grows by m_stepCheckpointGap for every checkpoint reached, and is capped at
             // m_finalCheckpointGap.
-            m_nextCheckpoint = m_initialCheckpointGap + (m_lastReachedCheckpoint / m_stepCheckpointGap);
+            m_nextCheckpoint = m_initialCheckpointGap + (m_lastReachedCheckpoint * m_stepCheckpointGap);
 	        if (m_nextCheckpoint > m_finalCheckpointGap)
 	        {
 	            m_nextCheckpoint = m_finalCheckpointGap;
@@ -220,9 +220,9 @@ public class LevelAssembler : MonoBehaviour {
 	    // origin and takes slot 0, which Start relies on.
 	    GameplayBlock checkpoint = GenerateCheckpoint(m_lastSeed);
 
-	    // This check runs after GenerateCheckpoint; a value of 0 is not caught here, so the
-	    // division in GenerateNextBlock needs a positive value.
-	    if (m_checkpointsPerDifficulty < 0)
+	    // This check runs after GenerateCheckpoint, so the division in GenerateNextBlock gets a
+	    // positive value.
+	    if (m_checkpointsPerDifficulty <= 0)
 	    {
 	        m_checkpointsPerDifficulty = 1;
 	    }
@@ -266,9 +266,9 @@ public class LevelAssembler : MonoBehaviour {
         // In boss mode no checkpoint is placed; boss blocks keep coming.
         if (m_currentMode != PlayerController.GameMode.Boss && m_remainingBlocksToCheckpoint <= 0)
         {
-            // Each gap is m_stepCheckpointGap longer than the previous one. Only the Awake path
-            // clamps it to m_finalCheckpointGap, which also bounds the size of the ring.
-            m_nextCheckpoint += m_stepCheckpointGap;
+            // Each gap is m_stepCheckpointGap longer than the previous one, clamped to
+            // m_finalCheckpointGap, which also bounds the size of the ring.
+            m_nextCheckpoint = Mathf.Min(m_nextCheckpoint + m_stepCheckpointGap, m_finalCheckpointGap);
             m_remainingBlocksToCheckpoint = m_nextCheckpoint;
             GenerateCheckpoint(m_rnd.Get());
             m_generatingLevel = false;
@@ -293,8 +293,8 @@ public class LevelAssembler : MonoBehaviour {
         }
         else
         {
-            // Difficulty tiers alternate between pure and mixed 50/50. From tier 7 onward no case
-            // matches, so blocks stays on the easy horizontal set.
+            // Difficulty tiers alternate between pure and mixed 50/50. From tier 6 onward the very
+            // hard set is used.
             switch (m_lastGeneratedCheckpoint/m_checkpointsPerDifficulty)
             {
                 case 0:
@@ -315,7 +315,7 @@ public class LevelAssembler : MonoBehaviour {
                 case 5:
                     blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? ((datauPutu%2 == 0) ? m_gameplayHardVBlocks : m_gameplayVeryHardVBlocks) : ((datauPutu%2 == 0) ? m_gameplayHardHBlocks : m_gameplayVeryHardHBlocks);
                     break;
-                case 6:
+                default:
                     blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? m_gameplayVeryHardVBlocks : m_gameplayVeryHardHBlocks;
                     break;
             }
@@ -369,9 +369,8 @@ public class LevelAssembler : MonoBehaviour {
 
             newBlock.GetComponent<GameplayBlock>().AddGraphicBlock(newGraphicBlock);
 
-            // The decoration offset always subtracts the overlap along the vertical axis, even in
-            // horizontal mode.
-            offset += newGraphicBlock.transform.Find("NextPoint").localPosition - newGraphicBlock.transform.Find("PrevPoint").localPosition - Vector3.up * m_overlap;
+            // The decoration offset subtracts the overlap along the mode's axis.
+            offset += newGraphicBlock.transform.Find("NextPoint").localPosition - newGraphicBlock.transform.Find("PrevPoint").localPosition - ((m_currentMode == PlayerController.GameMode.Vertical)?Vector3.up:Vector3.right) * m_overlap;
             gsize -= randomSize;
         }
 
@@ -490,7 +489,7 @@ public class LevelAssembler : MonoBehaviour {
         m_lastReachedCheckpoint++;
         // The gap is moved forward together with the reached counter so that Regenerate resumes
         // with the right length.
-        m_oldNextCheckpoint += m_stepCheckpointGap;
+        m_oldNextCheckpoint = Mathf.Min(m_oldNextCheckpoint + m_stepCheckpointGap, m_finalCheckpointGap);
 
         if (m_sceneController.m_digiverse)
         {

@@ -127,10 +127,10 @@ public class Obstacle : MonoBehaviour
 		
 		this.m_animation = GetComponentInChildren<Animation>();
 		this.m_throwTimeLeft = this.m_throwingTime;	
-		// m_throwing is a countdown that only runs while in (0, m_throwDelay]. Twice the delay
-		// parks it outside that range, so nothing is thrown until a throw cycle sets it to
+		// m_throwing is a countdown that only runs while in [0, m_throwDelay]. Twice the delay plus
+		// one parks it outside that range, so nothing is thrown until a throw cycle sets it to
 		// m_throwDelay.
-		this.m_throwing = this.m_throwDelay * 2f;
+		this.m_throwing = this.m_throwDelay * 2f + 1f;
 
 		//initially, model is deactivated so it doesn't appear
 		this.transform.Find ("Model").gameObject.SetActive (false);
@@ -164,7 +164,7 @@ public class Obstacle : MonoBehaviour
 
 		// Counts down the wind-up between the throw animation and the missile spawn. Example:
 		// delay 0.5 gives 0.5 to 0 seconds, then the missile spawns on the first frame below zero.
-		if (m_throwing <= m_throwDelay && m_throwing > 0 )
+		if (m_throwing <= m_throwDelay && m_throwing >= 0 )
 		{
 			m_throwing -= Time.deltaTime;	
 		}
@@ -224,7 +224,7 @@ public class Obstacle : MonoBehaviour
 		if (m_throwing < 0)
 		{			
 			Instantiate(this.m_throwingObject, this.m_throwingPosition.position, Quaternion.identity);
-			m_throwing = m_throwDelay * 2f;
+			m_throwing = m_throwDelay * 2f + 1f;
 			m_sound.clip = m_throwSound;
 			m_sound.loop = false;
 			m_sound.Play ();

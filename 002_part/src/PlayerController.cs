@@ -198,7 +198,7 @@ public class PlayerController : MonoBehaviour
 					}
 				}
 			}
-			if (obs.m_isOily)
+			if (obs.m_isOily && m_currentState != State.Dying)
 			{
 				ChangeState(State.Sliding);
 			}
@@ -261,7 +261,7 @@ public class PlayerController : MonoBehaviour
 				// jump. The name prefix is matched against the opposite of m_side.
 				if (other.gameObject.name.StartsWith(m_side == Side.Left ? "Right" : "Left"))
 				{
-					transform.position = new Vector3(m_side == Side.Left ? m_leftX : m_rightX, transform.position.y, transform.position.z);
+					transform.position = new Vector3(m_side == Side.Left ? m_rightX : m_leftX, transform.position.y, transform.position.z);
 					ChangeState(State.Idle);
 				}
 			} break;
@@ -1177,9 +1177,9 @@ public class PlayerController : MonoBehaviour
 		else
 		{
 			m_blocksRoot.transform.position = new Vector3(-m_destination.x, m_blocksRoot.transform.position.y, m_blocksRoot.transform.position.z);
-			// After the grab lerp the player bobs around destination.y. Its vertical period is 2 s
-			// and m_grabbingPeriod only shifts the phase.
-			transform.position = new Vector3(transform.position.x, m_destination.y + Mathf.Sin(Mathf.PI * (Time.time - m_originTime + m_grabbingPeriod)) * m_grabbingAmplitude, transform.position.z);
+			// After the grab lerp the player bobs around destination.y with a vertical period of
+			// m_grabbingPeriod.
+			transform.position = new Vector3(transform.position.x, m_destination.y + Mathf.Sin(2f * Mathf.PI * (Time.time - m_originTime) / m_grabbingPeriod) * m_grabbingAmplitude, transform.position.z);
 		}
 	}
 
@@ -2681,9 +2681,9 @@ public class PlayerController : MonoBehaviour
 		// Linear search with no bound. The power-up must be present in m_powerups or the index
 		// runs past the array.
 		for (i = 0; m_powerups [i] != (int)powerup; i++) {}
-		// Only a power-up at least two slots past the unlocked range is moved. One already
-		// unlocked, or the very next in line, leaves the order and m_maxPowerUp unchanged.
-		if (i > m_maxPowerUp + 1)
+		// Only a power-up past the unlocked range is moved. One already unlocked leaves the order
+		// and m_maxPowerUp unchanged.
+		if (i > m_maxPowerUp)
 		{
 			m_maxPowerUp++;
 			int temp = m_powerups [i];

@@ -125,7 +125,7 @@ public class PointCounter : MonoBehaviour
 		if(m_playerController.m_mode == PlayerController.GameMode.Vertical)
 			m_lastHeight = transform.position.y;
 		else
-			m_lastHeight = transform.position.x;
+			m_lastHeight = - m_blockRoot.transform.position.x;
 	}
 	
 	public void AddDestructionPoints(int points)

@@ -1,8 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Needs a direct child named "Model" or it stays inactive. Note that the rotation is applied to
-/// this transform, not to the model.
+/// Needs a direct child named "Model" or it stays inactive. The rotation is applied to the model.
 /// </summary>
 public class RotateModel : MonoBehaviour
 {
@@ -39,6 +38,6 @@ public class RotateModel : MonoBehaviour
 			return;
 		}
 		
-		this.transform.Rotate(m_rotationSpeed * Time.deltaTime);
+		this.m_model.transform.Rotate(m_rotationSpeed * Time.deltaTime);
 	}
 }

@@ -213,6 +213,7 @@ public class SceneController : MonoBehaviour {
 		if(version == 0){
 			m_urls.m_cookies = "http://legal.example/go/7/cookie";
 			m_urls.m_privacy = "http://legal.example/go/7/privacy";
+			m_urls.m_terms = string.Empty;
 		}
 		if(version > 0){
 			m_lastCheckpointReached = PlayerPrefs.GetInt("LastCheckpoint");
@@ -475,9 +476,8 @@ public class SceneController : MonoBehaviour {
 		if(Time.time < m_runTime + MIN_QUIT_TIME)
 			return;
 		var track = new System.Collections.Generic.Dictionary<string, string>();
-		// Only these two scene names count as gameplay; the "Low" variants are logged as
-		// outside-gameplay exits.
-		if(Application.loadedLevelName == "Gameplay" || Application.loadedLevelName == "GameplayDigiverso"){
+		// These two scene names and their "Low" variants count as gameplay.
+		if(Application.loadedLevelName.StartsWith("Gameplay")){
 			track.Add("mode", (m_historyMode)?"History" : "Infinite");
 			track.Add("active_powerup", m_activePowerUp.ToString());
 			if(m_digiverse){

@@ -33,8 +33,7 @@ public class SummaryScreen : MonoBehaviour {
 		m_name.text = Locale.Instance.Translate(m_names[m_sceneController.m_selectedCharacter]);
 		m_face.texture =  m_faces[m_sceneController.m_selectedCharacter];
 		m_bricks.text = m_summaryCollector.m_bricksCollected.ToString();
-		// The combos label shows the checkpoint count from the summary collector.
-		m_combos.text = m_summaryCollector.m_checkpoints.ToString();
+		m_combos.text = m_summaryCollector.m_combosMade.ToString();
 		m_destruction.text = m_summaryCollector.m_destructionPoints.ToString();
 		m_distance.text = m_summaryCollector.m_distanceTravelled.ToString();
 		m_points.text = m_summaryCollector.m_totalPoints.ToString();

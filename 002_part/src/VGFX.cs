@@ -86,10 +86,11 @@ public class VGFX : MonoBehaviour {
 				m_widget.alpha = 0;
 				break;
 		}
-		// The callback runs after the widget is reset; clearing m_callback afterwards stops the
-		// effect.
-		m_callback();
+		// The callback runs after the widget is reset and m_callback is cleared, so the callback
+		// may start the effect again.
+		Hud.vCallback callback = m_callback;
 		m_callback = null;
+		callback();
 	}
 	
 	void Dummy(){

@@ -209,6 +209,7 @@ namespace UnityEngine
 
 		public WWW(string url)
 		{
+			if (url == null) throw new ArgumentNullException(nameof(url));
 			string proxy = Environment.GetEnvironmentVariable("http_proxy");
 			if (string.IsNullOrEmpty(proxy))
 			{
