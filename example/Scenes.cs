@@ -367,7 +367,7 @@ public static class Scenes
 		Obj("PrevPointV", block); Obj("PrevPointH", block);
 		Obj("NextPointV", block, 0, 20); Obj("NextPointH", block, 20, 0);
 		string entry = boss ? "BossCheckpointEntry" : "CheckpointEntry";
-		Box(Obj("EntryV", block, 0, -3, entry), 12, 1);
+		Box(Obj("EntryV", block, 0, 0, entry), 12, 1).center = new Vector3(0, -3, 0);
 		Box(Obj("EntryH", block, -20, 0, entry), 1, 12);
 		foreach (string door in new[] { "Up", "Down", "Left", "Right" }) Anim(Obj("Door" + door, block), 0.5f, "open");
 		g.m_upDoorAnimation = block.transform.Find("DoorUp").animation; g.m_downDoorAnimation = block.transform.Find("DoorDown").animation;

@@ -189,6 +189,18 @@ public class GameTests
 		Assert.True(Play.Hero.IsAttacking());
 		Play.Until(() => Play.State == State.Running);
 		Assert.Equal(new Vector3(0, 0, 5), Play.Position);
+
+		// A running stretch after a climbing one lies on the hero's level.
+		Play.Gameplay(191062);
+		Play.Leave();
+		Play.Hero.transform.position = new Vector3(-4, 94, 0);
+		Host.Hold(KeyCode.UpArrow);
+		Play.Until(() => Play.Controller.m_lastCheckpointReached == 1);
+		Host.Release(KeyCode.UpArrow);
+		Play.Until(() => Play.Input.m_expectedInput == InputHandler.ExpectedInput.Skip);
+		Play.Leave();
+		Assert.Equal(State.Running, Play.State);
+		Play.Until(() => Bricks > 0);
 	}
 
 	[Fact]
