@@ -18,7 +18,7 @@ public class CinematicBoss : MonoBehaviour {
     PlayerController m_playerController;
     AudioSource m_sound;
     State m_state;
-    float m_initialDistance;
+    float m_initialX;
     bool m_initialized;
 
     void Awake()
@@ -45,7 +45,7 @@ public class CinematicBoss : MonoBehaviour {
 
         m_state = State.RunningLeft;
         // The start x is kept as the point to run back to when escaping.
-        m_initialDistance = transform.position.x;
+        m_initialX = transform.position.x;
 
         m_sound = gameObject.AddComponent<AudioSource>();
         m_sound.clip = m_runSound;
@@ -97,7 +97,7 @@ public class CinematicBoss : MonoBehaviour {
             // Only Escape enters this state; Idling waits for it.
             case State.RuningRight:
                 transform.position = transform.position + Vector3.right * m_sideSpeed * Time.deltaTime;
-                if (transform.position.x > m_initialDistance)
+                if (transform.position.x > m_initialX)
                 {
                     // Destroy takes effect at the end of the frame, so the player state change
                     // below still runs.

@@ -284,7 +284,7 @@ public class LevelAssembler : MonoBehaviour {
     {
         // One random draw is used for the tier coin flip, for choosing the block and as the
         // block's seed, which keeps a regenerated level identical.
-        int datauPutu = m_rnd.Get();
+        int randomValue = m_rnd.Get();
 
         GameObject[] blocks = m_gameplayEasyHBlocks;
         if (m_currentMode == PlayerController.GameMode.Boss)
@@ -301,19 +301,19 @@ public class LevelAssembler : MonoBehaviour {
                     blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? m_gameplayEasyVBlocks : m_gameplayEasyHBlocks;
                     break;
                 case 1:
-                    blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? ((datauPutu%2 == 0) ? m_gameplayEasyVBlocks : m_gameplayNormalVBlocks) : ((datauPutu%2 == 0) ? m_gameplayEasyHBlocks : m_gameplayNormalHBlocks);
+                    blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? ((randomValue%2 == 0) ? m_gameplayEasyVBlocks : m_gameplayNormalVBlocks) : ((randomValue%2 == 0) ? m_gameplayEasyHBlocks : m_gameplayNormalHBlocks);
                     break;
                 case 2:
                     blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? m_gameplayNormalVBlocks : m_gameplayNormalHBlocks;
                     break;
                 case 3:
-                    blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? ((datauPutu%2 == 0) ? m_gameplayNormalVBlocks : m_gameplayHardVBlocks) : ((datauPutu%2 == 0) ? m_gameplayNormalHBlocks : m_gameplayHardHBlocks);
+                    blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? ((randomValue%2 == 0) ? m_gameplayNormalVBlocks : m_gameplayHardVBlocks) : ((randomValue%2 == 0) ? m_gameplayNormalHBlocks : m_gameplayHardHBlocks);
                     break;
                 case 4:
                     blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? m_gameplayHardVBlocks : m_gameplayHardHBlocks;
                     break;
                 case 5:
-                    blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? ((datauPutu%2 == 0) ? m_gameplayHardVBlocks : m_gameplayVeryHardVBlocks) : ((datauPutu%2 == 0) ? m_gameplayHardHBlocks : m_gameplayVeryHardHBlocks);
+                    blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? ((randomValue%2 == 0) ? m_gameplayHardVBlocks : m_gameplayVeryHardVBlocks) : ((randomValue%2 == 0) ? m_gameplayHardHBlocks : m_gameplayVeryHardHBlocks);
                     break;
                 default:
                     blocks = (m_currentMode == PlayerController.GameMode.Vertical) ? m_gameplayVeryHardVBlocks : m_gameplayVeryHardHBlocks;
@@ -324,7 +324,7 @@ public class LevelAssembler : MonoBehaviour {
         {
             // Mathf.Abs is a guard; the generator output is already non-negative for non-negative
             // seeds.
-            id = Mathf.Abs((datauPutu) % blocks.Length);
+            id = Mathf.Abs(randomValue % blocks.Length);
         }
         
         m_remainingBlocksToCheckpoint--;
@@ -340,7 +340,7 @@ public class LevelAssembler : MonoBehaviour {
         
         newBlock.transform.parent = GameObject.FindGameObjectWithTag("BlockRoot").transform;
         
-        newBlock.GetComponent<GameplayBlock>().seed = datauPutu;
+        newBlock.GetComponent<GameplayBlock>().seed = randomValue;
         newBlock.GetComponent<GameplayBlock>().m_mode = m_currentMode;
 
         for (int i = 0; i < newBlock.transform.childCount; i++)
@@ -359,12 +359,12 @@ public class LevelAssembler : MonoBehaviour {
         // size. These use UnityEngine.Random, so only the visuals differ between regenerations.
         while (gsize > 0)
         {
-            int pos = (m_currentMode == PlayerController.GameMode.Vertical) ? m_maxGraphicBlockSize : m_maxHGraphicBlockSize;
+            int maxSize = (m_currentMode == PlayerController.GameMode.Vertical) ? m_maxGraphicBlockSize : m_maxHGraphicBlockSize;
             int[] index = (m_currentMode == PlayerController.GameMode.Vertical) ? m_gbsIndex : m_hgbsIndex;
-            GameObject[] sbocks = (m_currentMode == PlayerController.GameMode.Vertical) ? m_graphicBlocks : m_horizontalGraphicBlocks;
-            int randomSize = UnityEngine.Random.Range(1, Mathf.Min(pos, gsize) + 1);
+            GameObject[] graphicBlocks = (m_currentMode == PlayerController.GameMode.Vertical) ? m_graphicBlocks : m_horizontalGraphicBlocks;
+            int randomSize = UnityEngine.Random.Range(1, Mathf.Min(maxSize, gsize) + 1);
             int goID = UnityEngine.Random.Range(index[randomSize], index[randomSize + 1]);
-            GameObject newGraphicBlock = (GameObject)Instantiate(sbocks[goID], newBlock.transform.position + offset, Quaternion.identity);
+            GameObject newGraphicBlock = (GameObject)Instantiate(graphicBlocks[goID], newBlock.transform.position + offset, Quaternion.identity);
             newGraphicBlock.transform.parent = newBlock.transform;
 
             newBlock.GetComponent<GameplayBlock>().AddGraphicBlock(newGraphicBlock);

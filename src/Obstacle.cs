@@ -43,7 +43,7 @@ public class Obstacle : MonoBehaviour
 	private PlayerController m_playerController;
 	private AudioSource m_sound;
 	private SceneController m_sceneController;
-	private float m_throwing;
+	private float m_throwCountdown;
 	public bool m_activated;
 	
 	private bool m_initialized;
@@ -127,10 +127,9 @@ public class Obstacle : MonoBehaviour
 		
 		this.m_animation = GetComponentInChildren<Animation>();
 		this.m_throwTimeLeft = this.m_throwingTime;	
-		// m_throwing is a countdown that only runs while in [0, m_throwDelay]. Twice the delay plus
-		// one parks it outside that range, so nothing is thrown until a throw cycle sets it to
-		// m_throwDelay.
-		this.m_throwing = this.m_throwDelay * 2f + 1f;
+		// The countdown only runs while in [0, m_throwDelay]. Twice the delay plus one parks it
+		// outside that range, so nothing is thrown until a throw cycle sets it to m_throwDelay.
+		this.m_throwCountdown = this.m_throwDelay * 2f + 1f;
 
 		//initially, model is deactivated so it doesn't appear
 		this.transform.Find ("Model").gameObject.SetActive (false);
@@ -164,9 +163,9 @@ public class Obstacle : MonoBehaviour
 
 		// Counts down the wind-up between the throw animation and the missile spawn. Example:
 		// delay 0.5 gives 0.5 to 0 seconds, then the missile spawns on the first frame below zero.
-		if (m_throwing <= m_throwDelay && m_throwing >= 0 )
+		if (m_throwCountdown <= m_throwDelay && m_throwCountdown >= 0 )
 		{
-			m_throwing -= Time.deltaTime;	
+			m_throwCountdown -= Time.deltaTime;	
 		}
 		
 		if (!IsVisible())
@@ -211,7 +210,7 @@ public class Obstacle : MonoBehaviour
 			if (m_throwTimeLeft <= 0)
 			{
 				m_throwTimeLeft = m_throwingTime;
-				m_throwing = m_throwDelay;
+				m_throwCountdown = m_throwDelay;
 				//play appropriate animation.
 				if (m_animation != null && m_animation.GetClip(m_throwAnimation) != null)
 				{
@@ -221,10 +220,10 @@ public class Obstacle : MonoBehaviour
 		}
 		// After spawning, the countdown is parked again at twice the delay. The one-shot throw
 		// sound replaces the looping idle clip from then on.
-		if (m_throwing < 0)
+		if (m_throwCountdown < 0)
 		{			
 			Instantiate(this.m_throwingObject, this.m_throwingPosition.position, Quaternion.identity);
-			m_throwing = m_throwDelay * 2f + 1f;
+			m_throwCountdown = m_throwDelay * 2f + 1f;
 			m_sound.clip = m_throwSound;
 			m_sound.loop = false;
 			m_sound.Play ();

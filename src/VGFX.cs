@@ -9,10 +9,10 @@ public class VGFX : MonoBehaviour {
 	public float m_duration;
 	
 	private Hud.vCallback m_callback;
-	private float m_remainingTime;
+	private float m_elapsedTime;
 	private VWidget m_widget;
-	private float data1;
-	private float data2;
+	private float m_fullWidth;
+	private float m_fullHeight;
 	private float data3;
 	private bool m_initialized;
 	
@@ -30,8 +30,8 @@ public class VGFX : MonoBehaviour {
 			case FX.Circle:
 				// The circle's full size is kept so it can be animated from zero and then
 				// restored.
-				data1 = m_widget.screenLocation.width;
-				data2 = m_widget.screenLocation.height;
+				m_fullWidth = m_widget.screenLocation.width;
+				m_fullHeight = m_widget.screenLocation.height;
 				m_widget.alpha = 0;
 				break;
 		}
@@ -45,24 +45,23 @@ public class VGFX : MonoBehaviour {
 		if(m_callback == null){
 			return;
 		}
-		// m_remainingTime counts up, as elapsed time, despite its name.
-		if(m_remainingTime > m_duration){
+		if(m_elapsedTime > m_duration){
 			Deactivate();
 			return;
 		}		
 		switch(m_fx){
 			case FX.Blur:
 				// Alpha goes from 1 to 0 as elapsed time goes from 0 to m_duration.
-				m_widget.alpha = 1 - m_remainingTime/m_duration;
+				m_widget.alpha = 1 - m_elapsedTime/m_duration;
 				break;
 			case FX.Circle:
-				m_widget.screenLocation.width = Mathf.Lerp(0, data1, m_remainingTime/m_duration);
-				m_widget.screenLocation.height = Mathf.Lerp(0, data2, m_remainingTime/m_duration);
+				m_widget.screenLocation.width = Mathf.Lerp(0, m_fullWidth, m_elapsedTime/m_duration);
+				m_widget.screenLocation.height = Mathf.Lerp(0, m_fullHeight, m_elapsedTime/m_duration);
 				// Sine over half a period: 0 at the start, 1 halfway through, 0 at the end.
-				m_widget.alpha = Mathf.Sin(Mathf.PI* m_remainingTime/m_duration);
+				m_widget.alpha = Mathf.Sin(Mathf.PI* m_elapsedTime/m_duration);
 				break;
 		}
-		m_remainingTime += Time.deltaTime;
+		m_elapsedTime += Time.deltaTime;
 	}
 	
 	public void Activate(Hud.vCallback callback){
@@ -72,7 +71,7 @@ public class VGFX : MonoBehaviour {
 		// A null callback is replaced with an empty one, because a null m_callback means the
 		// effect is idle.
 		m_callback =(callback == null)? Dummy : callback;
-		m_remainingTime = 0;
+		m_elapsedTime = 0;
 	}
 	
 	private void Deactivate(){
@@ -81,8 +80,8 @@ public class VGFX : MonoBehaviour {
 				m_widget.alpha = 0;
 				break;
 			case FX.Circle:
-				m_widget.screenLocation.width = data1;
-				m_widget.screenLocation.height = data2;
+				m_widget.screenLocation.width = m_fullWidth;
+				m_widget.screenLocation.height = m_fullHeight;
 				m_widget.alpha = 0;
 				break;
 		}
