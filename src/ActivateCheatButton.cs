@@ -16,10 +16,10 @@ public class ActivateCheatButton : MonoBehaviour {
 		int buttonVal = 0;
 		for(int i = 0; i < m_buttons.Length; ++i)
 		{
-			Debug.Log("Incrementing by "+m_buttons[i].m_currentFace* (int)Mathf.Pow(10, (float)(m_buttons.Length - i - 1)) );
+			Debug.Log("Incrementing by "+m_buttons[i].m_currentFace* (int)Mathf.Pow(10, m_buttons.Length - i - 1) );
 			
 			// El +1 evita el numero 0, que se considera invalido.
-			buttonVal += (m_buttons[i].m_currentFace+1)* (int)Mathf.Pow(10, (float)(m_buttons.Length - i - 1));
+			buttonVal += (m_buttons[i].m_currentFace+1)* (int)Mathf.Pow(10, m_buttons.Length - i - 1);
 		}
 		
 		Debug.Log("Cheat number: " + buttonVal);

@@ -43,6 +43,6 @@ public class BricksUI : MonoBehaviour
 		}
 		
 		// Polls the counter every frame, so the bar follows carry-over and resets.
-		this.m_bar.currentValue = (float)this.m_brickGrabber.m_brickCounter;
+		this.m_bar.currentValue = this.m_brickGrabber.m_brickCounter;
 	}
 }

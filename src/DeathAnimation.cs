@@ -48,7 +48,7 @@ public class DeathAnimation : DeathBase
 
 		if (m_toDie)
 		{
-			transform.position = transform.position + (Vector3)m_dieSpeed * Time.deltaTime;
+			transform.position = transform.position + m_dieSpeed * Time.deltaTime;
 			// Objects are removed only after the moving body has left every camera's view.
 			if (!GetComponentInChildren<Renderer>().isVisible)
 				Destroy(gameObject);

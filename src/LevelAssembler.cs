@@ -335,7 +335,7 @@ public class LevelAssembler : MonoBehaviour {
             Vector3 newBlockPos = m_blocks[m_currentBlock].transform.Find("NextPoint").position;
             // The new block's PrevPoint is aligned to the previous block's NextPoint, then pulled
             // back by the overlap multiplied by the previous block's size along the travel axis.
-            newBlock.transform.position = newBlockPos - ((m_currentMode == PlayerController.GameMode.Vertical)?Vector3.up:Vector3.right) * m_overlap * (float)m_blocks[m_currentBlock].GetComponent<GameplayBlock>().m_size - newBlock.transform.Find("PrevPoint").localPosition;
+            newBlock.transform.position = newBlockPos - ((m_currentMode == PlayerController.GameMode.Vertical)?Vector3.up:Vector3.right) * m_overlap * m_blocks[m_currentBlock].GetComponent<GameplayBlock>().m_size - newBlock.transform.Find("PrevPoint").localPosition;
         }
         
         newBlock.transform.parent = GameObject.FindGameObjectWithTag("BlockRoot").transform;
@@ -416,7 +416,7 @@ public class LevelAssembler : MonoBehaviour {
         if (m_currentBlock >= 0)
         {
             Vector3 newBlockPos = m_blocks[m_currentBlock].transform.Find("NextPoint").position;
-            newChkBlock.transform.position = newBlockPos - Vector3.up * m_overlap * (float)m_blocks[m_currentBlock].GetComponent<GameplayBlock>().m_size - newChkBlock.transform.Find(prevPointName).localPosition;
+            newChkBlock.transform.position = newBlockPos - Vector3.up * m_overlap * m_blocks[m_currentBlock].GetComponent<GameplayBlock>().m_size - newChkBlock.transform.Find(prevPointName).localPosition;
         }
 
         newChkBlock.transform.parent = GameObject.FindGameObjectWithTag("BlockRoot").transform;

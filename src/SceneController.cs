@@ -381,14 +381,10 @@ public class SceneController : MonoBehaviour {
 		// days.
 		if(urlString.responseHeaders.TryGetValue("max-age", out expiration)) {
 			// 604.800 seconds (max value) is 7 days
-			DateTime nextDate = DateTime.Now;
-			nextDate = nextDate.AddSeconds(float.Parse(expiration));
-			m_urls.m_nextCheckout = nextDate;
+			m_urls.m_nextCheckout = DateTime.Now.AddSeconds(float.Parse(expiration));
 		} else {
 			// Default value...
-			DateTime nextDate = DateTime.Now;
-			nextDate = nextDate.AddDays(7);
-			m_urls.m_nextCheckout = nextDate;
+			m_urls.m_nextCheckout = DateTime.Now.AddDays(7);
 		}
 
 
